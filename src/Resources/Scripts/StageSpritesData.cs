@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class StageSpritesData : ScriptableObject
+{
+	public Sprite[] believers;
+}
