@@ -711,9 +711,9 @@ public class StageManagerUI : MonoBehaviour
         StageWorld sw = SickGod.GetStageWorld();
         bool showItemSlot = false;
 
-        if (sw == StageWorld.FriendlyTalk || sw == StageWorld.Story2)
+        if (sw == StageWorld.Story1 || sw == StageWorld.Story2)
         {
-            int itemID =  sw == StageWorld.FriendlyTalk ? stageID : stageID + 10;
+            int itemID =  sw == StageWorld.Story1 ? stageID : stageID + 10;
             showItemSlot = Item_StoryMode.ShowItemSlot(itemID);
         }
 
@@ -797,7 +797,7 @@ public class StageManagerUI : MonoBehaviour
     		scroller.SetLockScroll(false);
 
             // 解鎖物品道具 - 第一層
-            if (Item_StoryMode.OnCollection(15) && (int)SickGod.GetStageWorld() == (int)StageWorld.FriendlyTalk) {
+            if (Item_StoryMode.OnCollection(15) && (int)SickGod.GetStageWorld() == (int)StageWorld.Story1) {
 
                 int stageItem = SickGod.GetStageID() ;
                 if (manager.itemEventDetector != null)
