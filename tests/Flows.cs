@@ -61,10 +61,15 @@ static class Flows
         Assert.Contains(until, game.Transcript);
     }
 
-    /// <summary>Picks a sane option of the shown question; returns what the click printed.</summary>
-    public static System.Collections.Generic.List<string> AnswerWrong(this Game game, string[] sick)
+    /// <summary>Waits for the next question and picks one of its sane options; returns what the click printed.</summary>
+    public static List<string> AnswerWrong(this Game game, string[] sick)
     {
-        var wrong = game.Options().First(o => !sick.Contains(o.text));
-        return game.Do("click " + wrong.option);
+        var options = game.Options();
+        for (int i = 0; i < 10 && options.Count == 0; i++)
+        {
+            game.Do("wait 0.5");
+            options = game.Options();
+        }
+        return game.Do("click " + options.First(o => !sick.Contains(o.text)).option);
     }
 }
