@@ -35,16 +35,24 @@ static class Flows
         return doc.RootElement.GetProperty("sickOptions").EnumerateArray().Select(o => o.GetProperty("sickText").GetString()).ToArray();
     }
 
-    /// <summary>Shown option balloons as (balloon name, text).</summary>
+    /// <summary>Shown option balloons as (balloon name, text); a balloon whose text is hidden has none.</summary>
     public static List<(string option, string text)> Options(this Game game)
     {
         var options = new List<(string, string)>();
         string current = null;
+        int depth = 0;
         foreach (string line in game.Show())
         {
             string name = line.TrimStart();
-            if (name.StartsWith("option")) current = name;
-            else if (current != null && name.StartsWith("text \"")) options.Add((current, name.Substring(6, name.Length - 7)));
+            int indent = line.Length - name.Length;
+            if (name.StartsWith("option"))
+            {
+                current = name;
+                depth = indent;
+                options.Add((current, null));
+            }
+            else if (current != null && indent <= depth) current = null;
+            else if (current != null && name.StartsWith("text \"")) options[^1] = (current, name.Substring(6, name.Length - 7));
         }
         return options;
     }

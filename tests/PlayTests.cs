@@ -38,6 +38,43 @@ public class PlayTests
     }
 
     [Fact]
+    public void MultiClickFakeThinkingAndResetTimerBalloons()
+    {
+        using (var multi = new Game(Story1(6)))
+        {
+            multi.ToGamePlay();
+            multi.Do("wait 5");
+            Assert.All(multi.Options(), o => Assert.Null(o.text));
+            Assert.Equal(new[] { "SE played: GamePlay SE 8" }, multi.Do("click option1"));
+            Assert.Null(multi.Options().Single(o => o.option == "option1").text);
+            multi.Do("click option1");
+            Assert.NotNull(multi.Options().Single(o => o.option == "option1").text);
+            Assert.Empty(multi.Errors);
+        }
+        using (var fake = new Game(Story1(7)))
+        {
+            fake.ToGamePlay();
+            fake.Do("wait 5");
+            var before = fake.Options();
+            Assert.DoesNotContain(before, o => Sick("S1_08").Contains(o.text));
+            Assert.Equal(new[] { "SE played: GamePlay SE 9" }, fake.Do("click " + before[0].option));
+            Assert.NotEqual(before[0].text, fake.Options().Single(o => o.option == before[0].option).text);
+            Assert.Empty(fake.Errors);
+        }
+        using (var reset = new Game(Story1(3)))
+        {
+            reset.ToGamePlay();
+            reset.Do("wait 5");
+            Assert.Contains("timeCircle", reset.Show().Select(l => l.Trim()));
+            var first = reset.Options().Select(o => o.option).ToList();
+            Assert.Contains("SE played: GamePlay SE 7", reset.Do("wait 7"));
+            Assert.Empty(reset.Options().Select(o => o.option).Intersect(first));
+            Assert.Equal("3:" + Game.NoItems, reset.Pref("SickGod_Story1"));
+            Assert.Empty(reset.Errors);
+        }
+    }
+
+    [Fact]
     public void LosingAllFaithFailsTheStageAndRetryReloadsIt()
     {
         using var game = new Game(Story1(4));

@@ -94,7 +94,6 @@ namespace DG.Tweening
                 }
                 catch (Exception e)
                 {
-                    Engine.Errors.Add(e);
                     Console.Error.WriteLine("error: " + e);
                 }
             }

@@ -18,8 +18,8 @@ namespace GAFInternal.Core
         public float frameRate = 30f;
         public GAFWrapMode wrapMode = GAFWrapMode.Loop;
 
-        public uint currentFrameNumber { get; private set; } = 1;
-        public bool isPlaying { get; private set; } = true;
+        private uint currentFrameNumber = 1;
+        private bool isPlaying = true;
 
         private readonly List<(Action<GAFBaseClip> callback, uint frame)> triggers = new List<(Action<GAFBaseClip>, uint)>();
         private float frameTime;
@@ -37,8 +37,6 @@ namespace GAFInternal.Core
         public void setAnimationWrapMode(GAFWrapMode mode) => wrapMode = mode;
 
         public void play() => isPlaying = true;
-
-        public void stop() => isPlaying = false;
 
         public void gotoAndPlay(uint frameNumber)
         {

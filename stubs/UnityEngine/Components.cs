@@ -131,7 +131,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public bool isPlaying { get; private set; }
+        private bool isPlaying;
 
         public void Play()
         {
@@ -168,11 +168,11 @@ namespace UnityEngine
         public float clipLength = 1f;
         public bool loop;
         public List<AnimationEvent> events = new List<AnimationEvent>();
-        private readonly Dictionary<string, int> integers = new Dictionary<string, int>();
         private float clipTime;
         private int nextEvent;
 
-        public void SetInteger(string name, int value) => integers[name] = value;
+        /// <summary>One clip: a parameter chooses no other state here.</summary>
+        public void SetInteger(string name, int value) { }
 
         public void SetTrigger(string name) => Replay();
 

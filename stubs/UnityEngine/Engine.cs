@@ -27,22 +27,13 @@ namespace UnityEngine
         private static int pendingScene = -1;
         internal static int activeScene = -1;
 
-        /// <summary>Every line printed, in order (scene loaded, sound, URL, movie, analytics, Facebook).</summary>
-        public static readonly List<string> Lines = new List<string>();
+        /// <summary>Prints what a person would see or hear (scene loaded, sound, URL, movie, analytics, Facebook).</summary>
+        public static void Print(string line) => Console.WriteLine(line);
 
-        /// <summary>Exceptions thrown by scripts; Unity logs them and goes on with the frame.</summary>
-        public static readonly List<Exception> Errors = new List<Exception>();
-
-        public static void Print(string line)
-        {
-            Lines.Add(line);
-            Console.WriteLine(line);
-        }
-
+        /// <summary>An exception thrown by a script: Unity logs it and goes on with the frame.</summary>
         internal static void Error(Exception e)
         {
             if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
-            Errors.Add(e);
             Console.Error.WriteLine("error: " + e);
         }
 
@@ -107,7 +98,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = FrameTime;
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += FrameTime;
 
             foreach (Behaviour b in pendingStart.ToList())
             {

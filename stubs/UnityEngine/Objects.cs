@@ -39,7 +39,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original)
         {
             if (original is GameObject go) return go.Instantiate();
-            if (original is Component c) return c.gameObject.Instantiate().GetComponent(c.GetType());
             throw new NotSupportedException("only prefabs can be instantiated: " + original);
         }
 
@@ -78,8 +77,6 @@ namespace UnityEngine
         internal Func<GameObject> prefabBuilder;
 
         public Transform transform { get; private set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, new Type[0]) { }
 
@@ -143,18 +140,6 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Calls the named method on every script of this object, as animation events do.</summary>
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (var c in components.OfType<MonoBehaviour>().ToList())
-            {
-                MethodInfo m = Engine.FindMethod(c.GetType(), methodName, value != null);
-                if (m == null) continue;
-                object[] args = m.GetParameters().Length == 0 ? null : new[] { Convert.ChangeType(value, m.GetParameters()[0].ParameterType) };
-                Engine.Call(c, m, args);
-            }
-        }
-
         internal override void DestroyNow()
         {
             if (destroyed) return;
@@ -187,7 +172,7 @@ namespace UnityEngine
         }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
@@ -208,12 +193,6 @@ namespace UnityEngine
         {
             get => parentTransform == null ? localPosition : parentTransform.position + localPosition;
             set => localPosition = parentTransform == null ? value : value - parentTransform.position;
-        }
-
-        public Vector3 eulerAngles
-        {
-            get => localEulerAngles;
-            set => localEulerAngles = value;
         }
 
         public Quaternion rotation
@@ -240,10 +219,6 @@ namespace UnityEngine
             p?.children.Add(this);
         }
 
-        public int childCount => children.Count;
-
-        public Transform GetChild(int index) => children[index];
-
         public Transform Find(string path)
         {
             Transform current = this;
@@ -259,8 +234,6 @@ namespace UnityEngine
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> list = Siblings;
@@ -268,10 +241,6 @@ namespace UnityEngine
             list.Remove(this);
             list.Insert(Math.Clamp(index, 0, list.Count), this);
         }
-
-        public int GetSiblingIndex() => Siblings?.IndexOf(this) ?? 0;
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     /// <summary>Every object of the stand-in carries a RectTransform; anchoredPosition is its local position.</summary>
@@ -339,8 +308,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -378,10 +345,7 @@ namespace UnityEngine
         public void Reset() { }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute

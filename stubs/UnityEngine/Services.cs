@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale { get; set; } = 1f;
     }
@@ -104,7 +103,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
         /// <summary>The Resources folder the game's data was copied to.</summary>
-        public static string DataFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        private static readonly string DataFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
@@ -131,14 +130,6 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
-        {
-            using JsonDocument doc = JsonDocument.Parse(json);
-            return Read(doc.RootElement, type, null);
-        }
-
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             using JsonDocument doc = JsonDocument.Parse(json);

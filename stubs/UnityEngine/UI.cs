@@ -70,8 +70,9 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text { get; set; } = string.Empty;
-        public int fontSize { get; set; } = 28;
+        private const int fontSize = 28;
 
+        /// <summary>The height its lines take at the font's size.</summary>
         public float preferredHeight => (text ?? string.Empty).Split('\n').Length * fontSize * 1.2f;
     }
 
