@@ -194,4 +194,20 @@ public class PlayTests
         Assert.Equal("6:1/1/1/1/1/1/0/0/0/0", game.Pref("SickGod_Story1"));
         Assert.Empty(game.Errors);
     }
+
+    [Fact]
+    public void LocatingThePasswordStagesUnlocksTheFifteenthItem()
+    {
+        using var game = new Game(Story1(10, "1/1/1/1/1/1/1/1/1/1"), Story2(4, "1/1/1/1/0/0/0/0/0/0"), ("SickGod_Item_StoryModeID", 14), ("SickGod_Item_StoryClue", 1));
+        game.ToMenu();
+        game.ToStageScreen();
+        Assert.Contains("stageNum \"#10\"", Trimmed(game));
+        foreach (int dx in new[] { 1470, 420, -630, 630 }) game.Run("swipe stageClickBoard " + dx, "wait 3");
+        Assert.Equal("14", game.Pref("SickGod_Item_StoryModeID"));
+        Assert.Contains("SE played: Stage SE 4", game.Run("swipe stageClickBoard -840", "wait 3"));
+        Assert.Contains("stageNum \"#5\"", Trimmed(game));
+        Assert.Equal("15", game.Pref("SickGod_Item_StoryModeID"));
+        Assert.Equal("4:1/1/1/1/1/0/0/0/0/0", game.Pref("SickGod_Story2"));
+        Assert.Empty(game.Errors);
+    }
 }
