@@ -18,7 +18,7 @@ namespace DG.Tweening
 
     public enum RotateMode { Fast, FastBeyond360 }
 
-    public enum ScrambleMode { None, All, Uppercase, Lowercase, Numerals, Custom }
+    public enum ScrambleMode { None, Numerals }
 
     /// <summary>Settings shared by several tweens through SetAs: ease and loops.</summary>
     public class TweenParams

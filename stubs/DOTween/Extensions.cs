@@ -176,15 +176,7 @@ namespace DG.Tweening
         public static Tweener DOText(this Text target, string endValue, float duration, bool richTextEnabled = true,
             ScrambleMode scrambleMode = ScrambleMode.None, string scrambleChars = null)
         {
-            string chars = scrambleMode switch
-            {
-                ScrambleMode.All => "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789",
-                ScrambleMode.Uppercase => "ABCDEFGHIJKLMNOPQRSTUVWXYZ",
-                ScrambleMode.Lowercase => "abcdefghijklmnopqrstuvwxyz",
-                ScrambleMode.Numerals => "0123456789",
-                ScrambleMode.Custom when !string.IsNullOrEmpty(scrambleChars) => scrambleChars,
-                _ => null,
-            };
+            string chars = scrambleMode == ScrambleMode.Numerals ? "0123456789" : null;
             return Make(target, () => target.text ?? string.Empty, s => target.text = s, endValue ?? string.Empty, duration,
                 (from, to, p) => Reveal(from, to, p, chars));
         }
