@@ -31,9 +31,9 @@ public class FrontTests
     {
         using var game = new Game();
         game.Do("wait 20");
-        Assert.Contains("asideText \"一個平凡的下午，路邊有一隻貓。\"", game.Show().Select(l => l.Trim()));
+        Assert.Contains("asideText \"一個平凡的下午，路邊有一隻貓。\"", game.Shown());
         game.Run("click story", "wait 2", "click story", "wait 4");
-        Assert.Contains("background [Cat_BG_Alley]", game.Show().Select(l => l.Trim()));
+        Assert.Contains("background [Cat_BG_Alley]", game.Shown());
         game.Run("click story", "wait 10");
 
         string[] sick = { "貓咪其實是一種液體", "我的襪子會在半夜自己散步" };
@@ -60,13 +60,13 @@ public class FrontTests
         using var game = new Game(Story1(3));
         game.ToMenu();
         Assert.Contains("SE played: Menu SE 0", game.Run("click arrow right", "wait 2"));
-        Assert.Contains("btnMain [btnMainSprites[1]]", game.Show().Select(l => l.Trim()));
+        Assert.Contains("btnMain [btnMainSprites[1]]", game.Shown());
         game.Run("swipe btnMain 150", "wait 2");
-        Assert.Contains("btnMain [btnMainSprites[0]]", game.Show().Select(l => l.Trim()));
+        Assert.Contains("btnMain [btnMainSprites[0]]", game.Shown());
 
         // 當日第一次點兔兔：進度達 3 關的活動對話與商店連結
         game.Run("click clickBoard", "wait 1");
-        Assert.Contains("content \"聽說商店有新的聖品！\"", game.Show().Select(l => l.Trim()));
+        Assert.Contains("content \"聽說商店有新的聖品！\"", game.Shown());
         Assert.Equal(new[] { "SE played: Menu SE 7", "analytics: ShopStoreLink {from=MainMenu TuTu}", "URL opened: http://www.store.example/store.html" }, game.Do("click btnLaunch"));
         game.Run("click btnClose", "wait 1");
 
@@ -91,11 +91,11 @@ public class FrontTests
             "analytics: CreSpiritLink {from=Settings}", "URL opened: https://www.facebook.com/exampledonation/?fref=ts",
         }, links);
         game.Run("click btnSound", "wait 2");
-        Assert.Contains("btnSoundBack", game.Show().Select(l => l.Trim()));
+        Assert.Contains("btnSoundBack", game.Shown());
         game.Run("click btnSoundBack", "wait 1");
-        Assert.DoesNotContain("btnSoundBack", game.Show().Select(l => l.Trim()));
+        Assert.DoesNotContain("btnSoundBack", game.Shown());
         game.Run("click btnBack", "wait 1");
-        Assert.DoesNotContain("btnStore", game.Show().Select(l => l.Trim()));
+        Assert.DoesNotContain("btnStore", game.Shown());
         Assert.Contains("SE played: Menu SE 0", game.Do("click btnSettings"));
         Assert.Empty(game.Errors);
     }
@@ -123,9 +123,9 @@ public class FrontTests
         using var game = new Game(Story1(0));
         game.ToMenu();
         game.Run("click arrow left", "wait 2", "click btnMain", "wait 3");
-        Assert.DoesNotContain("btnShopStore", game.Show().Select(l => l.Trim()));
+        Assert.DoesNotContain("btnShopStore", game.Shown());
         game.Run("click btnEnter", "wait 3");
-        Assert.Contains("btnShopStore", game.Show().Select(l => l.Trim()));
+        Assert.Contains("btnShopStore", game.Shown());
         var shop = game.Run("click btnShopStore", "wait 1");
         Assert.Equal(new[] { "SE played: Menu SE 0", "analytics: ShopStoreLink {from=Coming Soon}", "URL opened: http://www.shop.example/store.html" }, shop);
         game.Run("click btnBack", "wait 2");
@@ -139,7 +139,7 @@ public class FrontTests
         using var game = new Game(Story1(0), ("SickGod_DonateTextVersion", 2), ("SickGod_DonateList1", "海鯊級贊助者\n大雄"));
         game.ToMenu();
         Assert.Contains("scene loaded: Donate", game.Run("click arrow right", "wait 2", "click btnMain", "wait 4"));
-        var shown = game.Show().Select(l => l.Trim()).ToList();
+        var shown = game.Shown().ToList();
         Assert.Contains("textDonat1 \"海鯊級贊助者\\n大雄\"", shown);
         Assert.Contains("textDonat2 \"巨蜥級贊助者\\n小華\\n阿強\"", shown);
         Assert.Equal(new[] { "SE played: Donate SE 0", "analytics: CreSpiritLink {from=God Creator}", "URL opened: https://www.facebook.com/exampledonation/?fref=ts" }, game.Do("click SuperDonate1"));

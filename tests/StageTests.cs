@@ -6,42 +6,40 @@ using static Flows;
 
 public class StageTests
 {
-    static List<string> Trimmed(Game game) => game.Show().Select(l => l.Trim()).ToList();
-
     [Fact]
     public void StageSelectSwitchesWorldsLocatesStagesAndViewsItems()
     {
         using var game = new Game(Story1(3, "1/1/0/0/0/0/0/0/0/0"), ("SickGod_Item_StoryModeID", 2));
         game.ToMenu();
         game.Run("click btnMain", "wait 6");
-        Assert.Contains("textProgress \"25%\"", Trimmed(game));
+        Assert.Contains("textProgress \"25%\"", game.Shown());
 
         game.Run("click arrow right", "wait 1");
-        Assert.Contains("windowTip \"完成第一章的傳教後開放\"", Trimmed(game));
+        Assert.Contains("windowTip \"完成第一章的傳教後開放\"", game.Shown());
         Assert.Equal(new[] { "SE played: Stage SE 2" }, game.Run("click btnWindow", "wait 1"));
         game.Run("swipe btnWindow 150", "wait 1");
-        Assert.Contains("subTitle \"第一章 有病的日常\"", Trimmed(game));
+        Assert.Contains("subTitle \"第一章 有病的日常\"", game.Shown());
 
         game.Run("click btnWindow", "wait 5");
-        var shown = Trimmed(game);
+        var shown = game.Shown();
         Assert.Contains("stageNum \"#4\"", shown);
         Assert.Contains("nameText \"花藝老師芳姐\"", shown);
         Assert.DoesNotContain("btnItemShow", shown);
 
         game.Run("swipe stageClickBoard -210", "wait 3");
-        shown = Trimmed(game);
+        shown = game.Shown();
         Assert.Contains("stageNum \"#5\"", shown);
         Assert.Contains("nameText \"到底是誰咧？\"", shown);
         Assert.DoesNotContain("btnPlay", shown);
 
         game.Run("swipe stageClickBoard 630", "wait 3", "click btnItemShow", "wait 2");
-        shown = Trimmed(game);
+        shown = game.Shown();
         Assert.Contains("nameText \"風紀股長阿正\"", shown);
         Assert.Contains("description \"帶著光輝的有病證明，似乎可以和其他有病的人產生共鳴，你擁有了嗎\"", shown);
         Assert.Contains("textClue \"在主選單什麼都別按，發呆滿3分鐘看看？\"", shown);
         Assert.Equal("1", game.Pref("SickGod_Item_StoryClue"));
         game.Run("click btnItemClose", "wait 1");
-        Assert.DoesNotContain("btnItemClose", Trimmed(game));
+        Assert.DoesNotContain("btnItemClose", game.Shown());
 
         game.Run("click btnBack", "wait 1");
         Assert.Contains("SE played: Stage SE 2", game.Run("click arrow right", "wait 1", "click btnWindow"));
@@ -70,7 +68,7 @@ public class StageTests
         var said = new List<string>();
         for (int i = 0; i < 30 && !game.Transcript.Contains("scene loaded: GamePlay"); i++)
         {
-            var shown = Trimmed(game);
+            var shown = game.Shown();
             said.AddRange(shown.Where(l => l.StartsWith("text \"") || l.StartsWith("asideText \"")).Select(l => l.Substring(l.IndexOf('"'))));
             string next = new[] { "fork2", "asidePanel" }.FirstOrDefault(n => shown.Any(l => l.Split(' ')[0] == n)) ?? "clickBoard";
             game.Run("click " + next, "wait 2");
