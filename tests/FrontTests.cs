@@ -21,7 +21,9 @@ public class FrontTests
     public void LogoClickSkipsToPvAndMenuOnceStory1IsUnlocked()
     {
         using var game = new Game(Story1(0));
-        var lines = game.ToMenu();
+        game.Run("wait 4.4", "click fullPanel"); // 黑幕淡入中跳過：Logo 仍被拿掉
+        Assert.DoesNotContain("logo", game.Shown());
+        var lines = game.Run("click fullPanel 2", "wait 6");
         Assert.Equal(new[] { "movie played: PV.mp4", "scene loaded: Menu", "BGM played: Menu BGM 0" }, lines);
         Assert.Empty(game.Errors);
     }

@@ -83,10 +83,10 @@ namespace DG.Tweening
         }
 
         /// <summary>Calls a callback (exceptions are logged, as DOTween's safe mode does); true if this tween
-        /// was killed or reset meanwhile, so the caller must stop.</summary>
-        internal bool Fire(TweenCallback callback, int r)
+        /// was killed or reset meanwhile, so the caller must stop. <c>loud</c>: fired even while Complete jumps ahead.</summary>
+        internal bool Fire(TweenCallback callback, int r, bool loud = false)
         {
-            if (callback != null && DOTween.silent == 0)
+            if (callback != null && (DOTween.silent == 0 || loud))
             {
                 try
                 {
@@ -133,7 +133,7 @@ namespace DG.Tweening
                 }
                 if (Fire(onStepComplete, r)) return;
                 if (!last) continue;
-                if (Fire(onComplete, r)) return;
+                if (Fire(onComplete, r, parent != null)) return; // Complete's jump: a nested tween's own OnComplete
                 if (parent == null && autoKill && DOTween.silent == 0) Kill(false);
                 return;
             }
