@@ -37,6 +37,7 @@ public class FrontTests
         game.Run("click story", "wait 2", "click story", "wait 4");
         Assert.Contains("background [Cat_BG_Alley]", game.Shown());
         game.Run("click story", "wait 10");
+        Assert.DoesNotContain("boom", game.Shown());
 
         string[] sick = { "貓咪其實是一種液體", "我的襪子會在半夜自己散步" };
         Assert.Contains("SE played: CatStage SE 2", game.AnswerWrong(sick));
@@ -125,9 +126,14 @@ public class FrontTests
         using var game = new Game(Story1(0));
         game.ToMenu();
         game.Run("click arrow left", "wait 2", "click btnMain", "wait 3");
-        Assert.DoesNotContain("btnShopStore", game.Shown());
+        var page = game.Shown();
+        Assert.Contains("text2", page);
+        Assert.DoesNotContain("text4", page);
+        Assert.DoesNotContain("btnShopStore", page);
         game.Run("click btnEnter", "wait 3");
-        Assert.Contains("btnShopStore", game.Shown());
+        page = game.Shown();
+        Assert.Contains("btnShopStore", page);
+        Assert.DoesNotContain("text2", page);
         var shop = game.Run("click btnShopStore", "wait 1");
         Assert.Equal(new[] { "SE played: Menu SE 0", "analytics: ShopStoreLink {from=Coming Soon}", "URL opened: http://www.shop.example/store.html" }, shop);
         game.Run("click btnBack", "wait 2");

@@ -14,6 +14,7 @@ public class PlayTests
         game.Do("wait 5");
         game.AnswerSick(Sick("S1_01"), "scene loaded: Explosion");
         game.Do("wait 10");
+        Assert.Contains("SE played: Explosion SE 6", game.Transcript);
         Assert.Contains("glassWall", game.Shown());
         return game;
     }
@@ -88,6 +89,7 @@ public class PlayTests
         var shown = game.Shown();
         Assert.Contains("feedback \"不買就不要摸啦！\"", shown);
         Assert.Contains("title [titleSprites[0]]", shown);
+        Assert.DoesNotContain(shown, l => l.StartsWith("character"));
         Assert.Contains("scene loaded: GamePlay", game.Run("click btnRetry", "wait 1"));
         Assert.Empty(game.Errors);
     }
@@ -114,7 +116,8 @@ public class PlayTests
     {
         using var game = new Game(Story1(0));
         game.ToGamePlay();
-        game.Run("wait 5", "click btnMenu", "wait 1");
+        Assert.DoesNotContain("info[0] \"#1\"", game.Run("wait 5", "show").Select(l => l.Trim()));
+        game.Run("click btnMenu", "wait 1");
         var shown = game.Shown();
         Assert.Contains("info[0] \"#1\"", shown);
         Assert.Contains("info[1] \"「 乖寶寶小美 」\"", shown);
@@ -134,6 +137,7 @@ public class PlayTests
         var shown = game.Shown();
         Assert.Contains("feedback[0] \"原來上學也可以帶兔子！\"", shown);
         Assert.Contains("result[0] \"「 乖寶寶小美 」\"", shown);
+        Assert.DoesNotContain("shape", shown);
         Assert.Equal("1:" + Game.NoItems, game.Pref("SickGod_Story1"));
 
         game.Run("click btnSwitch", "wait 5");

@@ -12,16 +12,21 @@ public class StageTests
         using var game = new Game(Story1(3, "1/1/0/0/0/0/0/0/0/0"), ("SickGod_Item_StoryModeID", 2));
         game.ToMenu();
         game.Run("click btnMain", "wait 6");
-        Assert.Contains("textProgress \"25%\"", game.Shown());
+        var shown = game.Shown();
+        Assert.Contains("textProgress \"25%\"", shown);
+        Assert.Contains("windowTip \"點擊視窗開始傳教\"", shown);
+        Assert.DoesNotContain("slot1", shown);
 
         game.Run("click arrow right", "wait 1");
-        Assert.Contains("windowTip \"完成第一章的傳教後開放\"", game.Shown());
+        shown = game.Shown();
+        Assert.Contains("windowTip \"完成第一章的傳教後開放\"", shown);
+        Assert.DoesNotContain(shown, l => l.StartsWith("textProgress"));
         Assert.Equal(new[] { "SE played: Stage SE 2" }, game.Run("click btnWindow", "wait 1"));
         game.Run("swipe btnWindow 150", "wait 1");
         Assert.Contains("subTitle \"第一章 有病的日常\"", game.Shown());
 
         game.Run("click btnWindow", "wait 5");
-        var shown = game.Shown();
+        shown = game.Shown();
         Assert.Contains("stageNum \"#4\"", shown);
         Assert.Contains("nameText \"花藝老師芳姐\"", shown);
         Assert.DoesNotContain("btnItemShow", shown);

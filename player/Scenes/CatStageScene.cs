@@ -28,6 +28,9 @@ static class CatStageScene
             Build.Holder(part).transform.SetParent(ui.preach.transform);
         }
         Build.Holder(question.thinking.transform).transform.SetParent(ui.preach.transform);
+        // 特效在用到時才開啟；第一題的選項彈出前不接受點擊
+        foreach (Component part in new Component[] { question.flash, question.circle, question.boom, question.focusLine, question.bgShadow, question.thinking.transform, question.mark[0], question.mark[1] }) part.gameObject.SetActive(false);
+        question.lockBalloon = true;
 
         foreach (var anim in question.scaleFX) Build.Tween(anim.gameObject, DOTweenAnimationType.Scale, 0.1f, Vector3.one * 1.1f, 2);
 

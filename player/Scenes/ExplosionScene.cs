@@ -30,7 +30,7 @@ static class ExplosionScene
         part1.TuTu.SetActive(false);
         part1.TuTu.AddComponent<TuTuExlosionEnter>().fx = Build.Placeholder("fx", typeof(GameObject), part1.TuTu.transform);
         part1.TuTu.GetComponent<TuTuExlosionEnter>().fx.SetActive(false);
-        Build.Animate(part1.TuTu, 2f, false, Build.Event(0f, "PlayEnterSE"), Build.Event(0.3f, "ShowFX"), Build.Event(1.8f, "PlayHideSE"));
+        Build.Animate(part1.TuTu, 2f, false, Build.Event(0f, "PlayEnterSE"), Build.Event(0.3f, "ShowFX"), Build.Event(1.5f, "PlayHideSE"));
         Build.Done(sub);
     }
 

@@ -32,7 +32,7 @@ static class GamePlayScene
         var menu = root.GetComponent<PauseMenu>();
         string[] names = { "btnBoring", "btnMainMenu", "btnContinue" };
         for (int i = 0; i < names.Length; i++) menu.buttons[i].name = names[i];
-        Build.Holder(menu.buttons[0]).transform.SetParent(menu.cg.transform);
+        Build.Under(menu.cg, menu.buttons[0], menu.title, menu.info[0], menu.bg[0]);
         menu.cg.gameObject.SetActive(false);
 
         var question = root.GetComponent<QuestionSystem>();
@@ -59,7 +59,9 @@ static class GamePlayScene
         var flare = root.GetComponent<FlareSystem>();
         foreach (Component part in new Component[] { flare.flash, flare.uiEvaluation, flare.circle, flare.boom, flare.focusLine }) part.gameObject.SetActive(false);
 
-        root.GetComponent<CommentSystem>().root.gameObject.SetActive(false);
+        var comment = root.GetComponent<CommentSystem>();
+        Build.Under(comment.root, comment.character, comment.shadow, comment.text, comment.blocks[0]);
+        comment.root.gameObject.SetActive(false);
         Build.Done(root);
     }
 }

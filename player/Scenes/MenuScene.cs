@@ -26,6 +26,9 @@ static class MenuScene
         {
             Build.Holder(part).transform.SetParent(tutu.root.transform);
         }
+        Build.Under(tutu.cgBalloon, tutu.content);
+        // 活動提示與按鈕只在活動時開啟
+        foreach (Component part in new Component[] { tutu.eventTip, tutu.btnClose, tutu.btnLaunch }) part.gameObject.SetActive(false);
         Build.Done(root);
     }
 
@@ -89,8 +92,9 @@ static class MenuScene
         screen.page1.cg.gameObject.SetActive(false);
         screen.page2.cg.gameObject.SetActive(false);
         screen.page2.newtext.gameObject.SetActive(false);
-        Build.Holder(screen.page1.btnEnterMask).transform.SetParent(screen.page1.cg.transform);
-        Build.Holder(screen.page2.btnShopstoreMask).transform.SetParent(screen.page2.cg.transform);
+        var (page1, page2) = (screen.page1, screen.page2);
+        Build.Under(page1.cg, page1.text1Mask, page1.text2, page1.arc, page1.tutu1, page1.btnEnterMask);
+        Build.Under(page2.cg, page2.group, page2.newtext, page2.text4, page2.text5, page2.btnShopstoreMask);
         return Build.Done(root);
     }
 

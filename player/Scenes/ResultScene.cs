@@ -47,6 +47,7 @@ static class ResultScene
         {
             part.gameObject.SetActive(false);
         }
+        Build.Under(clear.rift.root, clear.rift.shape, clear.rift.rift[0]);
         clear.buttonItem.SetActive(false);
         clear.buttonNewStage.SetActive(false);
         Build.Holder(clear.feedback[0]).SetActive(false);

@@ -33,8 +33,13 @@ static class StageScene
         foreach (var window in ui.world.window) window.mask.gameObject.SetActive(false);
         ui.world.stageLock.SetActive(false);
         var world = ui.world;
-        Build.Under(world.panel, world.buttons[0].transform, world.cgProgress, world.textProgress, world.stageLock.transform, world.lockImage, world.circle[0], world.windowTip, world.lockMask[0], world.arrows[0]);
+        Build.Under(world.panel, world.buttons[0].transform, world.cgProgress, world.stageLock.transform, world.lockImage, world.circle[0], world.windowTip, world.lockMask[0], world.arrows[0]);
         foreach (var window in world.window) Build.Under(world.panel, window.window, window.mask);
+        Build.Under(world.cgProgress, world.textProgress);
+        world.windowTip.text = ui.windowTip[0];
+        var (stage, profile, intro) = (ui.stage, ui.profile, ui.intro);
+        Build.Under(stage.panel, stage.stageNum, stage.stageFX.transform, profile.border, profile.believer, profile.believerShadow, profile.background, profile.shadow, profile.tail,
+            intro.panel, intro.nameBlock, intro.nameText, intro.briefBlock, intro.briefText, intro.itemCG, intro.item, intro.btnItemShow.transform, scroller.newFX[0], scroller.root);
         var item = ui.item;
         Build.Under(item.cg, item.bg, item.border, item.believer, item.focusLine, item.balloon, item.dialogue[0], item.panel, item.description, item.slot, item.item, item.btnClose, item.imgClue, item.textClue);
         Build.Under(ui.logo.cg, ui.logo.logo, ui.logo.border[0]);
