@@ -106,17 +106,28 @@ public class FrontTests
     [Fact]
     public void SettingsResetErasesProgressAndRestartsAtLogo()
     {
-        using var game = new Game(Story1(4), ("SickGod_Item_StoryModeID", 3));
+        using var game = new Game(Story1(6, "1/1/1/1/1/0/0/0/0/0"), ("SickGod_Item_StoryModeID", 5), ("SickGod_Item_StoryClue", 1));
         game.ToMenu();
-        game.Run("click btnSettings", "wait 3", "click btnReset", "wait 2");
+        game.Run("click arrow left", "wait 2", "click btnSettings", "wait 3", "click btnReset", "wait 2");
         game.Run("click btnResetNo", "wait 1");
-        Assert.Equal("4:1/1/1/0/0/0/0/0/0/0", game.Pref("SickGod_Story1"));
+        Assert.Equal("6:1/1/1/1/1/0/0/0/0/0", game.Pref("SickGod_Story1"));
         game.Run("click btnReset", "wait 2");
         var lines = game.Run("click btnResetYes", "wait 3");
         Assert.Contains("scene loaded: Logo", lines);
         Assert.Null(game.Pref("SickGod_Story1"));
-        Assert.Null(game.Pref("SickGod_Item_StoryModeID"));
         Assert.Contains("scene loaded: CatStage", game.Do("wait 20"));
+
+        // 在即將推出頁重設：教學後的選單回到Play畫面，道具從零開始
+        game.Run("click story", "wait 2", "click story", "wait 4", "click story", "wait 10");
+        game.AnswerSick(new[] { "貓咪其實是一種液體", "我的襪子會在半夜自己散步" }, "BGM played: CatStage BGM 1");
+        Assert.Contains("scene loaded: Menu", game.Run("wait 4", "click story", "wait 2", "click story", "wait 6"));
+        game.Do("wait 3");
+        var menu = game.Shown();
+        Assert.Contains("btnMain [btnMainSprites[0]]", menu);
+        Assert.DoesNotContain("btnLaunch", menu);
+        for (int i = 0; i < 20; i++) game.Run("click arrow right", "wait 1");
+        Assert.Equal("0:" + Game.NoItems, game.Pref("SickGod_Story1"));
+        Assert.Equal("0", game.Pref("SickGod_Item_StoryModeID"));
         Assert.Empty(game.Errors);
     }
 

@@ -204,6 +204,10 @@ public static class SickGod
 	public static void ResetGame()
 	{
 		PlayerPrefs.DeleteAll();
+		// 道具進度也回到新玩家的開始
+		PlayerPrefs.SetInt(GameConst.prefsItem_StoryCollection, 0);
+		PlayerPrefs.SetInt(GameConst.prefsItem_StoryClue, 0);
+		Item_StoryMode.Init();
 		stageWorld = StageWorld.Story1;
 		stageID = 1;
 		score = 0;

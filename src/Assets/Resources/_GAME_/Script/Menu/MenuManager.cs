@@ -50,6 +50,7 @@ public class MenuManager : MonoBehaviour
 		}
 		else
 		{
+			if (pageID > 1) pageID = 0; //即將推出頁沒有入場畫面，回到Play畫面
 			switch (pageID)
 			{
 				case 0: //載入Play畫面
