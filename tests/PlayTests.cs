@@ -116,7 +116,8 @@ public class PlayTests
     {
         using var game = new Game(Story1(0));
         game.ToGamePlay();
-        Assert.DoesNotContain("info[0] \"#1\"", game.Run("wait 5", "show").Select(l => l.Trim()));
+        game.Do("wait 5");
+        Assert.DoesNotContain("info[0] \"#1\"", game.Shown());
         game.Run("click btnMenu", "wait 1");
         var shown = game.Shown();
         Assert.Contains("info[0] \"#1\"", shown);
