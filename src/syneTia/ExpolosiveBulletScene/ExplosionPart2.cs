@@ -314,6 +314,7 @@ public class ExplosionPart2:MonoBehaviour {
 	/// </summary>
 	void RecycleFlash(CircleEvent ev){
 		ev.gameObject.SetActive(false);
+		circleList2.Remove(ev);
 		circleList1.Add(ev);
 	}
 

@@ -261,6 +261,13 @@ public class StageScroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         }
     }
 
+    void OnDestroy()
+    {
+        seqNew.Kill();
+        if (seqBoardFX != null)
+        { seqBoardFX.Kill(); }
+    }
+
     public void AllowPlayDragSFX(bool play)
     {
         canPlayDragSFX = play;

@@ -109,6 +109,7 @@ public class StageClearSocial : MonoBehaviour
 		tex.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
 		tex.Apply();
 		byte[] screenshot = tex.EncodeToPNG();
+		Destroy(tex);
 
 		WWWForm wwwForm = new WWWForm();
 		wwwForm.AddBinaryData("image", screenshot, "screenshot.png");

@@ -110,7 +110,7 @@ public class CatStageQuestion : MonoBehaviour
 
         // 隨機生抽選項座標
         string sickOption = list[0];
-        int sickOptionID = Random.Range(0, (list.Count - 1));
+        int sickOptionID = Random.Range(0, list.Count);
         list.RemoveAt(0);
         list.Insert(sickOptionID, sickOption);
 
