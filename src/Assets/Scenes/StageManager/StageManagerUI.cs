@@ -171,21 +171,21 @@ public class StageManagerUI : MonoBehaviour
         // 三個窗戶
         seq.Insert(delaySec + 1.0f, window1.DOAnchorPos(window1Origin, 0.30f).SetEase(Ease.OutCubic));
         seq.Insert(delaySec + 1.0f, world.window[0].window.DOFade(1, 0.30f).SetEase(Ease.Linear));
-        RectTransform bg = basic.sun[1].rectTransform;
-        seq.Insert(delaySec + 1.0f, bg.DOAnchorPos(new Vector2(-215, 445), 0.30f).SetEase(Ease.OutCirc));
-        seq.Insert(delaySec + 1.3f, bg.DOAnchorPos(new Vector2(-215, 445), 0.20f).SetEase(Ease.OutCirc).OnComplete(() =>
+        RectTransform sun1Rect = basic.sun[1].rectTransform;
+        seq.Insert(delaySec + 1.0f, sun1Rect.DOAnchorPos(new Vector2(-215, 445), 0.30f).SetEase(Ease.OutCirc));
+        seq.Insert(delaySec + 1.3f, sun1Rect.DOAnchorPos(new Vector2(-215, 445), 0.20f).SetEase(Ease.OutCirc).OnComplete(() =>
         {
             basic.sun[1].color = Color.white;
             basic.sun[2].color = Color.white;
             basic.sun[3].color = Color.white;
             basic.subTitle.gameObject.SetActive(true);
         }));
-        RectTransform rec = basic.sun[3].rectTransform;
+        RectTransform sun3Rect = basic.sun[3].rectTransform;
         seq.Insert(delaySec + 1.5f, basic.sun[1].DOColor(colorRed, 0.15f).SetEase(Ease.InSine));
         seq.Insert(delaySec + 1.5f, basic.sun[2].DOColor(colorRed, 0.15f).SetEase(Ease.InSine));
         seq.Insert(delaySec + 1.5f, basic.sun[3].DOColor(colorRed, 0.15f).SetEase(Ease.InSine));
         seq.Insert(delaySec + 1.5f, subTitleRect.DOAnchorPos(subTitleOrigin, 0.15f).SetEase(Ease.OutSine));
-        seq.Insert(delaySec + 1.5f, rec.DOAnchorPos(new Vector2(-75, 200), 0.30f).SetEase(Ease.OutCirc));
+        seq.Insert(delaySec + 1.5f, sun3Rect.DOAnchorPos(new Vector2(-75, 200), 0.30f).SetEase(Ease.OutCirc));
         seq.Insert(delaySec + 1.5f, world.window[0].window.DOColor(Color.white, 0.30f).SetEase(Ease.Linear));
         seq.Insert(delaySec + 1.5f, world.window[1].mask.DOFade(0.5f, 0.3f).SetEase(Ease.Linear));
         seq.Insert(delaySec + 2.0f, cgArrow.DOFade(1, 0.3f).SetEase(Ease.Linear).OnComplete(() =>
@@ -475,13 +475,13 @@ public class StageManagerUI : MonoBehaviour
     {
         StageManagerData Data = manager.data;
         float journeyPct = (float)Data.progress / Data.stageMax;
-        int temp = 0;
+        int itemCount = 0;
         for (int i = 0; i < Data.stageMax; i++)
         {
             if (Data.item[i])
-                temp++;
+                itemCount++;
         }
-        float itemPct = (float)temp / Data.stageMax;
+        float itemPct = (float)itemCount / Data.stageMax;
         int integerPct = Mathf.CeilToInt((journeyPct + itemPct) * 50);
         world.textProgress.text = string.Format("{0}%", Mathf.Clamp(integerPct, 0, 100));
     }
@@ -797,7 +797,7 @@ public class StageManagerUI : MonoBehaviour
     		scroller.SetLockScroll(false);
 
             // 解鎖物品道具 - 第一層
-            if (Item_StoryMode.OnCollection(15) && (int)SickGod.GetStageWorld() == (int)StageWorld.Story1) {
+            if (Item_StoryMode.OnCollection(15) && SickGod.GetStageWorld() == StageWorld.Story1) {
 
                 int stageItem = SickGod.GetStageID() ;
                 if (manager.itemEventDetector != null)
@@ -880,10 +880,10 @@ public class StageManagerUI : MonoBehaviour
             Sprite itemSprite = SickGod.GetItemSprite();
             StageParameters p = SickGod.GetStageParam();
             string[] fb = p.successedFeedback ;
-            string intro = p.itemDescription;
+            string description = p.itemDescription;
             string clue = p.clue; // 提示
             Vector2 tranPos = profile.border.anchoredPosition;
-            item.Launch(believer, itemSprite, fb, intro, clue, tranPos, () =>
+            item.Launch(believer, itemSprite, fb, description, clue, tranPos, () =>
             {
                 manager.onLockItemClick = false;
 			});
