@@ -140,10 +140,10 @@ namespace StageManagerUI_Part {
 
         public Image imgClue;
         public Text textClue;
-        public void Launch(Sprite spr1,Sprite spr2,string[] dialo,string desc,string clue,Vector2 pos, TweenCallback act)
+        public void Launch(Sprite believerSprite,Sprite itemSprite,string[] dialo,string desc,string clue,Vector2 pos, TweenCallback act)
         {
-            believer.sprite = spr1; believer.SetNativeSize();
-            item.sprite = spr2; item.SetNativeSize();
+            believer.sprite = believerSprite; believer.SetNativeSize();
+            item.sprite = itemSprite; item.SetNativeSize();
             dialogue[0].text = dialo[0];
             dialogue[1].text = dialo[1];
             description.text = desc;
@@ -183,11 +183,11 @@ namespace StageManagerUI_Part {
             s.Insert(time, focusLine.transform.DOScale(Vector2.one * 1.5f, 0.3f).SetEase(Ease.OutSine));
 
             balloon.gameObject.SetActive(false);
-            RectTransform bRect2 = balloon.rectTransform;
-            float pos = bRect2.anchoredPosition.y - 30;
-            s.Insert(time, bRect2.DOAnchorPosY(pos, 0.1f).From().SetEase(Ease.OutSine).OnPlay(() => { balloon.gameObject.SetActive(true); }));
+            RectTransform balloonRect = balloon.rectTransform;
+            float pos = balloonRect.anchoredPosition.y - 30;
+            s.Insert(time, balloonRect.DOAnchorPosY(pos, 0.1f).From().SetEase(Ease.OutSine).OnPlay(() => { balloon.gameObject.SetActive(true); }));
             time += 0.1f;
-            s.Insert(time, bRect2.DOScaleY(0.9f, 0.1f).SetEase(Ease.OutSine).SetLoops(2, LoopType.Yoyo));
+            s.Insert(time, balloonRect.DOScaleY(0.9f, 0.1f).SetEase(Ease.OutSine).SetLoops(2, LoopType.Yoyo));
             time += 0.2f;
 
             RectTransform pRect = panel.rectTransform;
@@ -220,10 +220,10 @@ namespace StageManagerUI_Part {
             s.Insert(time, sRect.DOScale(1, 0.2f).SetEase(Ease.OutBack));
             s.Insert(time, sRect.DOAnchorPos(panelPos, 0.2f).From().SetEase(Ease.OutBack));
 
-            RectTransform iRect = btnClose.rectTransform;
-            iRect.localScale = Vector2.zero;
-            s.Insert(time, iRect.DOScale(1, 0.2f).SetEase(Ease.OutBack));
-            s.Insert(time, iRect.DOAnchorPos(panelPos, 0.2f).From().SetEase(Ease.OutBack));
+            RectTransform closeRect = btnClose.rectTransform;
+            closeRect.localScale = Vector2.zero;
+            s.Insert(time, closeRect.DOScale(1, 0.2f).SetEase(Ease.OutBack));
+            s.Insert(time, closeRect.DOAnchorPos(panelPos, 0.2f).From().SetEase(Ease.OutBack));
 
             cg.gameObject.SetActive(true);
             cg.alpha = 1;
