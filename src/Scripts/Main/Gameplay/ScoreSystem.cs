@@ -19,10 +19,10 @@ public class ScoreSystem : MonoBehaviour
 
         public void Init(GameManager manager)
         {
-            int num = manager.stageData.gameTime;
+            int gameTime = manager.stageData.gameTime;
             evTimeup = manager.TimeUP;
-            timer = num;
-            uiGameTimer.text = num + ".00s";
+            timer = gameTime;
+            uiGameTimer.text = gameTime + ".00s";
             uiGameTimerBar.transform.parent.gameObject.SetActive(true);
         }
 
@@ -156,17 +156,17 @@ public class ScoreSystem : MonoBehaviour
         public void Init()
         {
             seqCombo = DOTween.Sequence();
-            float num = 0.2f;
-            float num2 = 1f - num;
-            RectTransform component = uiComboText.GetComponent<RectTransform>();
-            Vector3 endValue = component.anchoredPosition3D + Vector3.up * 10f;
-            seqCombo.Insert(0f, component.DOScale(0.5f, num).SetEase(Ease.OutExpo)).Insert(num, component.DOAnchorPos3D(endValue, num2).SetEase(Ease.Linear));
-            RectTransform component2 = uiComboImage.GetComponent<RectTransform>();
-            Vector3 vector = component2.anchoredPosition3D + Vector3.up * 30f;
-            Vector3 endValue2 = vector + Vector3.down * 10f;
-            seqCombo.Insert(0f, component2.DOAnchorPos3D(vector, num).SetEase(Ease.OutQuart)).Insert(num, component2.DOAnchorPos(endValue2, num2).SetEase(Ease.Linear));
-            float num3 = 0.25f;
-            seqCombo.Insert(num2 - num3, uiComboCG.DOFade(0f, num3).SetEase(Ease.OutCirc)).OnComplete(delegate
+            float popTime = 0.2f;
+            float driftTime = 1f - popTime;
+            RectTransform textRect = uiComboText.GetComponent<RectTransform>();
+            Vector3 textEnd = textRect.anchoredPosition3D + Vector3.up * 10f;
+            seqCombo.Insert(0f, textRect.DOScale(0.5f, popTime).SetEase(Ease.OutExpo)).Insert(popTime, textRect.DOAnchorPos3D(textEnd, driftTime).SetEase(Ease.Linear));
+            RectTransform imageRect = uiComboImage.GetComponent<RectTransform>();
+            Vector3 imageTop = imageRect.anchoredPosition3D + Vector3.up * 30f;
+            Vector3 imageEnd = imageTop + Vector3.down * 10f;
+            seqCombo.Insert(0f, imageRect.DOAnchorPos3D(imageTop, popTime).SetEase(Ease.OutQuart)).Insert(popTime, imageRect.DOAnchorPos(imageEnd, driftTime).SetEase(Ease.Linear));
+            float fadeTime = 0.25f;
+            seqCombo.Insert(driftTime - fadeTime, uiComboCG.DOFade(0f, fadeTime).SetEase(Ease.OutCirc)).OnComplete(delegate
             {
                 uiComboCG.gameObject.SetActive(false);
             });
@@ -283,29 +283,29 @@ public class ScoreSystem : MonoBehaviour
         {
             return;
         }
-        int num = data.baseBonus;
-        int num2 = 10;
+        int addScore = data.baseBonus;
+        int comboRate = 10;
         if (data.combo >= 2)
         {
-            num2 += data.combo;
+            comboRate += data.combo;
         }
-        float num3 = 1f;
+        float evaluationRate = 1f;
         switch (manager.evaluation)
         {
             case 1:
-                num3 = 1.2f;
+                evaluationRate = 1.2f;
                 break;
             case 2:
-                num3 = 1.5f;
+                evaluationRate = 1.5f;
                 break;
         }
-        num = Mathf.FloorToInt((float)num * (float)num2 * num3 * 0.1f);
+        addScore = Mathf.FloorToInt((float)addScore * (float)comboRate * evaluationRate * 0.1f);
         if (runScore != null)
         {
             StopCoroutine(runScore);
         }
-        runScore = RunScore(data.score, num);
-        data.score += num;
+        runScore = RunScore(data.score, addScore);
+        data.score += addScore;
         StartCoroutine(runScore);
     }
 
