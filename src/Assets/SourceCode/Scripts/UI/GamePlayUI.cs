@@ -57,13 +57,13 @@ public class GamePlayUI : MonoBehaviour
         believerIllusion.rectTransform.anchoredPosition = Vector2.up * believerIllusion.rectTransform.sizeDelta.y * 0.5f;
 
         //開始flash
-        string magName = "GameStart_TUTU";
+        string swfName = "GameStart_TUTU";
         if (SickGod.GetStageWorld() == StageWorld.Story2 && SickGod.GetStageID() == 8)
         {
-            magName = "GameStart_Cat";
+            swfName = "GameStart_Cat";
         }
 
-        GameObject swfObj = SickGod.GetSWF(magName);
+        GameObject swfObj = SickGod.GetSWF(swfName);
         gameStart = swfObj.GetComponent<GAFMovieClip>();
         gameStart.addTrigger(FullScreenFX, 65);
         gameStart.gameObject.SetActive(true);
