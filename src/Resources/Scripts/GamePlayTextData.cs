@@ -10,19 +10,19 @@ public class GamePlayTextData : ScriptableObject
 	[Header("有病吐槽")] public List<string> sickSpeaking = new List<string>();
 	[Header("無病吐槽")] public List<string> normalSpeaking = new List<string>();
 
-	public void GetTextData(ref List<SickOptionText> list1, ref List<string> list2, ref List<string> list3, ref List<string> list4)
+	public void GetTextData(ref List<SickOptionText> sickOptionList, ref List<string> normalOptionList, ref List<string> sickSpeakingList, ref List<string> normalSpeakingList)
 	{
-		list1 = new List<SickOptionText>();
-		list1.AddRange(sickOptions);
+		sickOptionList = new List<SickOptionText>();
+		sickOptionList.AddRange(sickOptions);
 
-		list2 = new List<string>();
-		list2.AddRange(normalOptions);
+		normalOptionList = new List<string>();
+		normalOptionList.AddRange(normalOptions);
 
-		list3 = new List<string>();
-		list3.AddRange(sickSpeaking);
+		sickSpeakingList = new List<string>();
+		sickSpeakingList.AddRange(sickSpeaking);
 
-		list4 = new List<string>();
-		list4.AddRange(normalSpeaking);
+		normalSpeakingList = new List<string>();
+		normalSpeakingList.AddRange(normalSpeaking);
 	}
 }
 
@@ -32,9 +32,9 @@ public class SickOptionText
 	public string sickText;
 	public int amount;
 
-	public SickOptionText(string text, int num)
+	public SickOptionText(string text, int optionAmount)
 	{
 		sickText = text;
-		amount = num;
+		amount = optionAmount;
 	}
 }
