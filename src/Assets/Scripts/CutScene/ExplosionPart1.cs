@@ -93,8 +93,8 @@ public class ExplosionPart1 : MonoBehaviour {
         mySequence.Insert( timeAddup, rectLine.DOSizeDelta( new Vector2(1000,35), 0.25f ).SetEase( Ease.OutSine ) );
         for ( int t = 0; t < 8; t++ ) {
             timeAddup += 0.025f;
-            float gg = t%2;
-            mySequence.Insert( timeAddup, redline.DOFade( gg, 0 ) ); //紅線來回閃爍
+            float alpha = t%2;
+            mySequence.Insert( timeAddup, redline.DOFade( alpha, 0 ) ); //紅線來回閃爍
         }
 
         timeAddup += 0.05f;
@@ -106,8 +106,8 @@ public class ExplosionPart1 : MonoBehaviour {
 
         for ( int t = 0; t < 8; t++ ) {
             timeAddup += 0.025f;
-            float gg = t%2;
-            mySequence.Insert( timeAddup, bg[1].DOFade( gg, 0 ) );
+            float alpha = t%2;
+            mySequence.Insert( timeAddup, bg[1].DOFade( alpha, 0 ) );
         }
         mySequence.OnComplete( delegate{
             DestroyImmediate( texts[0].transform.parent.gameObject );
