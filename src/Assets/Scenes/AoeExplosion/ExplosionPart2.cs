@@ -208,12 +208,12 @@ public class ExplosionPart2:MonoBehaviour {
 		// 顯示手指
 		finger.gameObject.SetActive(true);
 		// 計時器
-		var t6 = imgTimer[2].rectTransform;
-		var posRemain = t6.anchoredPosition.x - 209;
+		var timerHead = imgTimer[2].rectTransform;
+		var posRemain = timerHead.anchoredPosition.x - 209;
 
 		seqTimer = DOTween.Sequence().SetAutoKill(true)
 		  .Insert(0,imgTimer[1].DOFillAmount(0,data.timer).SetEase(Ease.Linear))
-		  .Insert(0,t6.DOAnchorPosX(posRemain,data.timer).SetEase(Ease.Linear));
+		  .Insert(0,timerHead.DOAnchorPosX(posRemain,data.timer).SetEase(Ease.Linear));
 
 		seqTimer.Play().OnComplete(()=>{
 			TimeUp();
