@@ -52,9 +52,9 @@ public class ExplosionPart3 : MonoBehaviour
 
 		delay += 1;
 		var rectBC = believer.rectTransform;
-		float ossetX = rectBC.anchoredPosition.x;
+		float orgX = rectBC.anchoredPosition.x;
 		believer.color = new Color(1, 1, 1, 0);
-		seq.Insert(delay, rectBC.DOAnchorPosX(ossetX - 50, 0.3f).SetEase(Ease.OutSine).From().OnPlay(() => rectBC.gameObject.SetActive(true)));
+		seq.Insert(delay, rectBC.DOAnchorPosX(orgX - 50, 0.3f).SetEase(Ease.OutSine).From().OnPlay(() => rectBC.gameObject.SetActive(true)));
 		seq.Insert(delay, believer.DOFade(1, 0.3f));
 		delay += 0.3f;
 		seq.Insert(delay, rectBC.DOAnchorPosX(50, 3.5f).SetEase(Ease.Linear));
@@ -89,15 +89,15 @@ public class ExplosionPart3 : MonoBehaviour
 		cat[2].gameObject.SetActive(false);
 
 		var rect = cat[0].rectTransform;
-		var orgPos = rect.anchoredPosition.x;
+		var orgX = rect.anchoredPosition.x;
 		seq.Insert(delay, rect.DOAnchorPos(cat[2].rectTransform.anchoredPosition, 0.5f).SetEase(Ease.OutSine).From());
 		seq.Insert(delay, cat[0].DOFade(0, 0.5f).From().OnPlay(() => rect.gameObject.SetActive(true)));
 		delay += 0.5f;
-		seq.Insert(delay, rect.DOAnchorPosX(orgPos - 20, 4.0f));
+		seq.Insert(delay, rect.DOAnchorPosX(orgX - 20, 4.0f));
 		seq.Insert(delay + 0.2f, cat[1].DOFade(0, 3).SetEase(Ease.OutSine).OnPlay(() => cat[1].gameObject.SetActive(true)));
 		seq.Insert(delay + 0.7f, cat[2].DOFade(0, 3).SetEase(Ease.OutSine).OnPlay(() => cat[2].gameObject.SetActive(true)));
 		delay += 4;
-		seq.Insert(delay, rect.DOAnchorPosX(orgPos + 200, 0.5f).SetEase(Ease.OutSine));
+		seq.Insert(delay, rect.DOAnchorPosX(orgX + 200, 0.5f).SetEase(Ease.OutSine));
 		seq.Insert(delay, cat[0].DOFade(0, 0.5f));
 
 		rect.parent.gameObject.SetActive(true);
