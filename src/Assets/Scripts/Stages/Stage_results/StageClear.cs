@@ -284,8 +284,7 @@ public class StageClear : MonoBehaviour
         timer += 1.2f;
 
         //按鈕
-        RectTransform buttonRect = buttonSwitch;
-        sequence.Insert(timer, buttonRect.DOScale(1, 0.3f).SetEase(Ease.OutBack).OnPlay(() =>
+        sequence.Insert(timer, buttonSwitch.DOScale(1, 0.3f).SetEase(Ease.OutBack).OnPlay(() =>
         {
             PlayPopupSFX(null);
         }));
@@ -605,10 +604,10 @@ public class StageClear : MonoBehaviour
 
     void SocialCheck(string btnName)
     {
-        StageClearSocial getBest = GetComponent<StageClearSocial>();
-        if (getBest == null)
+        StageClearSocial social = GetComponent<StageClearSocial>();
+        if (social == null)
         {
-            getBest = gameObject.AddComponent<StageClearSocial>();
+            social = gameObject.AddComponent<StageClearSocial>();
         }
 
         string title = socialResult;
@@ -620,13 +619,13 @@ public class StageClear : MonoBehaviour
                 fbShareTip.DOKill();
                 fbShareTip.rectTransform.DOKill();
                 fbShareTip.gameObject.SetActive(false);
-                getBest.FacebookFunc(CB_FBShare);
+                social.FacebookFunc(CB_FBShare);
                 break;
             case "btnSocial2":
-                getBest.PlurkFunc(title, message);
+                social.PlurkFunc(title, message);
                 break;
             case "btnSocial3":
-                getBest.LineFunc(title, message);
+                social.LineFunc(title, message);
                 break;
             default:
                 break;
