@@ -36,23 +36,22 @@ public class LogoManager : MonoBehaviour
 		{
 			UGUIClickListener.Init(fullPanel.gameObject, ButtonClickEvent);
 		}
-		float num = 1f;
-		Color white = new Color(1f, 1f, 1f, 0f);
-		seq.Insert(num, fullPanel.DOFade(0f, 0.2f).SetEase(Ease.Linear));
-		num += 0.2f;
-		logo.color = white;
-		seq.Insert(num, logo.DOFade(1f, 0.15f).SetEase(Ease.Linear));
+		float time = 1f;
+		Color transparent = new Color(1f, 1f, 1f, 0f);
+		seq.Insert(time, fullPanel.DOFade(0f, 0.2f).SetEase(Ease.Linear));
+		time += 0.2f;
+		logo.color = transparent;
+		seq.Insert(time, logo.DOFade(1f, 0.15f).SetEase(Ease.Linear));
 		RectTransform rect = logo.rectTransform;
 		rect.localScale = Vector3.one * 2f;
-		seq.Insert(num, rect.DOScale(1f, 0.1f).SetEase(Ease.Linear));
-		version.color = white;
-		seq.Insert(num, version.DOFade(1f, 0.5f).SetEase(Ease.OutSine));
-		num += 0.1f;
-		string endValue = $"v{Application.version}";
-		seq.Insert(num, version.DOText(endValue, 2f, false, ScrambleMode.Numerals).SetEase(Ease.OutCubic));
-		seq.Insert(num, rect.DOShakeAnchorPos(1f, 10f, 15, 90f, true));
-		num += 3f;
-		seq.Insert(num, fullPanel.DOFade(1f, 0.2f).SetEase(Ease.Linear).OnPlay(delegate
+		seq.Insert(time, rect.DOScale(1f, 0.1f).SetEase(Ease.Linear));
+		version.color = transparent;
+		seq.Insert(time, version.DOFade(1f, 0.5f).SetEase(Ease.OutSine));
+		time += 0.1f;
+		seq.Insert(time, version.DOText($"v{Application.version}", 2f, false, ScrambleMode.Numerals).SetEase(Ease.OutCubic));
+		seq.Insert(time, rect.DOShakeAnchorPos(1f, 10f, 15, 90f, true));
+		time += 3f;
+		seq.Insert(time, fullPanel.DOFade(1f, 0.2f).SetEase(Ease.Linear).OnPlay(delegate
 		{
 			allowSkip = true;
 		})
@@ -62,10 +61,10 @@ public class LogoManager : MonoBehaviour
 				Resources.UnloadUnusedAssets();
 				warning.gameObject.SetActive(value: true);
 			}));
-		num += 0.2f;
-		seq.Insert(num, fullPanel.DOFade(0f, 0.2f).SetEase(Ease.Linear));
-		num += 5f;
-		seq.Insert(num, warning.DOFade(0f, 0.2f).SetEase(Ease.Linear));
+		time += 0.2f;
+		seq.Insert(time, fullPanel.DOFade(0f, 0.2f).SetEase(Ease.Linear));
+		time += 5f;
+		seq.Insert(time, warning.DOFade(0f, 0.2f).SetEase(Ease.Linear));
 		seq.OnComplete(delegate
 		{
 			seq = null;
@@ -95,7 +94,7 @@ public class LogoManager : MonoBehaviour
 	private void ShowSuperDonateLogo()
 	{
 		allowSkip = true;
-		clips[0].addTrigger(new System.Action<GAFBaseClip>(CheckNextLogo), clips[0].getFramesCount());
+		clips[0].addTrigger(CheckNextLogo, clips[0].getFramesCount());
 		clips[0].setAnimationWrapMode(GAFWrapMode.Once);
 		clips[0].gameObject.SetActive(value: true);
 	}
