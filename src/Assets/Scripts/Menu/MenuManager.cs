@@ -248,8 +248,7 @@ public class MenuManager : MonoBehaviour
 		if (lockUI) return;	
 		lockUI = true;
 
-		string name = ev.name;
-		switch (name)
+		switch (ev.name)
 		{
 			case "arrow left" :
 				SwitchScreen1(1); 
