@@ -86,7 +86,7 @@ public class ScreenPlay : MonoBehaviour {
 
 	IEnumerator PlayEnterAnim(Action<float> ev, float delaySec) {
 		yield return new WaitForSeconds(0.3f);
-		GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("MainMenu/EnterAnimations/TuTu_Enter"));
+		GameObject go = Instantiate(Resources.Load<GameObject>("MainMenu/EnterAnimations/TuTu_Enter"));
 		Animator a = go.GetComponent<Animator>();
 		go.SetActive(true);
 		
@@ -97,7 +97,7 @@ public class ScreenPlay : MonoBehaviour {
 		tutuLoop.SetActive(true);
 		DestroyImmediate(go);
 
-		go = (GameObject)Instantiate(Resources.Load<GameObject>("MainMenu/EnterAnimations/Cat_Enter"));
+		go = Instantiate(Resources.Load<GameObject>("MainMenu/EnterAnimations/Cat_Enter"));
 		a = go.GetComponent<Animator>();
 		go.SetActive(true);
 
