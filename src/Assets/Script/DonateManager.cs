@@ -214,17 +214,17 @@ public class DonateManager : MonoBehaviour
 
     private void ButtonFX(Sequence seq, ref float delay)
     {
-        RectTransform scaleY = buttons[1].GetComponent<RectTransform>();
-        scaleY.localScale = new Vector3(1, 0, 1);
+        RectTransform rtShop = buttons[1].GetComponent<RectTransform>();
+        rtShop.localScale = new Vector3(1, 0, 1);
         seq.Insert
         (
             delay,
-            scaleY.DOScaleY(1.2f, 0.2f).SetEase(Ease.OutSine).OnPlay(() => { AudioPlayer.PlaySE(1); })
+            rtShop.DOScaleY(1.2f, 0.2f).SetEase(Ease.OutSine).OnPlay(() => { AudioPlayer.PlaySE(1); })
         );
         seq.Insert
         (
             delay + 0.2f,
-            scaleY.DOScaleY(1f, 0.1f).SetEase(Ease.InSine)
+            rtShop.DOScaleY(1f, 0.1f).SetEase(Ease.InSine)
         );
         delay += 0.3f;
     }
@@ -246,11 +246,11 @@ public class DonateManager : MonoBehaviour
         if(lockUI == true) return;
 
         AudioPlayer.PlaySE(0);
-        int num = Convert.ToInt32(ev.name.Replace("SuperDonate", string.Empty)) - 1;
-        if(num == 0)
+        int index = Convert.ToInt32(ev.name.Replace("SuperDonate", string.Empty)) - 1;
+        if(index == 0)
             AnalyticsSender.CreSpiritLinkEvent("God Creator");
 
-        Application.OpenURL(GameConst.urlDonate[num]);
+        Application.OpenURL(GameConst.urlDonate[index]);
     }
 
     private void ButtonClickEvent(UGUIClickListener ev)
