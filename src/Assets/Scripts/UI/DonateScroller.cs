@@ -13,7 +13,7 @@ public class DonateScroller : MonoBehaviour
         scroller.onValueChanged.AddListener(TopPartHeightSync);
     }
 
-    public void TopPartHeightSync(Vector2 vector2)
+    public void TopPartHeightSync(Vector2 normalizedPosition)
     {
         float posY = scroller.content.anchoredPosition.y;
         if(posY <= 0f)
