@@ -338,8 +338,8 @@ public class CatStageQuestion : MonoBehaviour
         // 初始化:把每個在閒置池中的氣泡做初始化
         public void Init(Action<OptionBalloon> action)
         {
-            int num = suspendPool.Count;
-            for (int i = 0; i < num; i++)
+            int count = suspendPool.Count;
+            for (int i = 0; i < count; i++)
             {
                 suspendPool[i].SetClickCallback(action);
                 suspendPool[i].Init();
@@ -366,9 +366,9 @@ public class CatStageQuestion : MonoBehaviour
 
             for (int i = 0; i < count; i++)
             {
-                int num = Random.Range(0, listRect.Count);  // 取隨機編號
-                newRect[i] = listRect[num];                 // 採用，待命用
-                listRect.RemoveAt(num);                     // 剔除避免重複
+                int index = Random.Range(0, listRect.Count);  // 取隨機編號
+                newRect[i] = listRect[index];                 // 採用，待命用
+                listRect.RemoveAt(index);                     // 剔除避免重複
             }
             return newRect;     // 取出開始傳送時需要用到的獨立位置
         }
