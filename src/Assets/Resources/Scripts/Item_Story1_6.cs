@@ -6,9 +6,9 @@ public class Item_Story1_6 : MonoBehaviour
 
 	public void RightArrowClick(object ev)
 	{
-		bool isTrue = (bool)ev;
+		bool rightArrow = (bool)ev;
 
-		if (isTrue == false)
+		if (rightArrow == false)
 		{
 			rightClickTimes = 0;
 			return;
