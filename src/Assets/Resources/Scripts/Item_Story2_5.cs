@@ -17,8 +17,7 @@ public class Item_Story2_5 : MonoBehaviour
 		{
 			if (obj.GetType() == typeof(int))
 			{
-				int num = System.Convert.ToInt32(obj);
-				Calculate(num);
+				Calculate(System.Convert.ToInt32(obj));
 			}
 		}
 		else
@@ -27,9 +26,9 @@ public class Item_Story2_5 : MonoBehaviour
 		}
 	}
 
-	private void Calculate(int num)
+	private void Calculate(int number)
 	{
-		if (num == password[step])
+		if (number == password[step])
 		{
 			if (++step == 5)
 			{
@@ -37,7 +36,7 @@ public class Item_Story2_5 : MonoBehaviour
 				Object.DestroyImmediate(this);
 			}
 		}
-		else if (num == password[0])
+		else if (number == password[0])
 		{
 			step = 1;
 		}
