@@ -12,17 +12,17 @@ public class Item_StoryClickBoard : MonoBehaviour
 	public Image Init(int maxClick, Transform parent, int siblingIndex, Vector2 rectPos, Vector2 rectSize)
 	{
 		maxClickTimes = maxClick;
-		GameObject gameObject = new GameObject("ItemCollection_Story", typeof(RectTransform));
-		gameObject.SetActive(false);
-		clickBoard = gameObject.AddComponent<Image>();
+		GameObject go = new GameObject("ItemCollection_Story", typeof(RectTransform));
+		go.SetActive(false);
+		clickBoard = go.AddComponent<Image>();
 		clickBoard.rectTransform.SetParent(parent);
 		clickBoard.rectTransform.SetSiblingIndex(siblingIndex);
 		clickBoard.rectTransform.localScale = Vector3.one;
 		clickBoard.rectTransform.anchoredPosition = rectPos;
 		clickBoard.rectTransform.sizeDelta = rectSize;
 		clickBoard.color = new Color(0f, 0f, 0f, 0f);
-		UGUIClickListener.Init(gameObject, ClickEvent);
-		gameObject.SetActive(true);
+		UGUIClickListener.Init(go, ClickEvent);
+		go.SetActive(true);
 		return clickBoard;
 	}
 
