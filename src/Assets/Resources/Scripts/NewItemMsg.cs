@@ -11,8 +11,8 @@ public class NewItemMsg : MonoBehaviour
 
 	public static void Launch(string filePath)
 	{
-		GameObject obj = Instantiate(Resources.Load<GameObject>("[NewItemMsg]"));
-		NewItemMsg msg = obj.GetComponent<NewItemMsg>();
+		GameObject go = Instantiate(Resources.Load<GameObject>("[NewItemMsg]"));
+		NewItemMsg msg = go.GetComponent<NewItemMsg>();
 		msg.Play(filePath);
 	}
 
@@ -26,33 +26,32 @@ public class NewItemMsg : MonoBehaviour
 		seq.SetAutoKill().SetUpdate(true);
 
 		float delay = 0f;
-		RectTransform rt3 = bg[0].rectTransform;
-		seq.Insert(delay, rt3.DOAnchorPosX(330, 0.2f).From().SetEase(Ease.OutSine).OnPlay(() => { bg[0].gameObject.SetActive(true); }));
+		RectTransform bgRect = bg[0].rectTransform;
+		seq.Insert(delay, bgRect.DOAnchorPosX(330, 0.2f).From().SetEase(Ease.OutSine).OnPlay(() => { bg[0].gameObject.SetActive(true); }));
 		seq.Insert(delay, bg[0].DOFade(0f, 0.2f).From());
 
 		delay += 0.2f;
-		RectTransform rt1 = bg[0].rectTransform;
-		seq.Insert(delay, rt1.DOScaleX(1.1f, 1f));
+		seq.Insert(delay, bgRect.DOScaleX(1.1f, 1f));
 		
-		RectTransform rt2 = title[0].rectTransform;
-		seq.Insert(delay, rt2.DOAnchorPosX(-230, 1f).From().SetEase(Ease.OutSine).OnPlay(() => { title[0].gameObject.SetActive(true); }));
+		RectTransform titleRect = title[0].rectTransform;
+		seq.Insert(delay, titleRect.DOAnchorPosX(-230, 1f).From().SetEase(Ease.OutSine).OnPlay(() => { title[0].gameObject.SetActive(true); }));
 		seq.Insert(delay, title[1].DOFade(0f, 0.3f).SetEase(Ease.InSine));
-		RectTransform rt0 = item[0].rectTransform;
-		seq.Insert(delay, rt0.DOAnchorPosX(-110, 1f).From().SetEase(Ease.OutSine).OnPlay(() => { item[0].gameObject.SetActive(true); }));
+		RectTransform itemRect = item[0].rectTransform;
+		seq.Insert(delay, itemRect.DOAnchorPosX(-110, 1f).From().SetEase(Ease.OutSine).OnPlay(() => { item[0].gameObject.SetActive(true); }));
 		seq.Insert(delay, item[1].DOFade(0f, 0.3f).SetEase(Ease.InSine));
 
 		delay++;
-		seq.Insert(delay, rt1.DOScaleX(1.2f, 0.2f));
+		seq.Insert(delay, bgRect.DOScaleX(1.2f, 0.2f));
 
 		delay += 0.2f;
-		seq.Insert(delay, rt1.DOScaleX(1.0f, 0.1f));
-		seq.Insert(delay, rt3.DOAnchorPosX(330, 0.1f).SetEase(Ease.OutSine));
+		seq.Insert(delay, bgRect.DOScaleX(1.0f, 0.1f));
+		seq.Insert(delay, bgRect.DOAnchorPosX(330, 0.1f).SetEase(Ease.OutSine));
 
 		bg[1].color = new Color(1f, 1f, 1f, 0f);
 		seq.Insert(delay, bg[1].DOFade(1f, 0.1f));
-		seq.Insert(delay, rt2.DOAnchorPosX(-110, 0.1f).SetEase(Ease.OutSine));
+		seq.Insert(delay, titleRect.DOAnchorPosX(-110, 0.1f).SetEase(Ease.OutSine));
 		seq.Insert(delay, title[1].DOFade(1f, 0.1f));
-		seq.Insert(delay, rt0.DOAnchorPosX(-50, 0.1f).SetEase(Ease.OutSine));
+		seq.Insert(delay, itemRect.DOAnchorPosX(-50, 0.1f).SetEase(Ease.OutSine));
 		seq.Insert(delay, item[1].DOFade(1f, 0.1f));
 
 		seq.OnComplete(() => { DestroyImmediate(gameObject); });
