@@ -148,7 +148,7 @@ public class ExplosionManager : MonoBehaviour
 		p2.Launch();
 	}
 
-	public void ReadyStap3(GameObject sender)
+	public void ReadyStep3(GameObject sender)
 	{
 		// 此為初始化設定判定
 		if(sender == null)

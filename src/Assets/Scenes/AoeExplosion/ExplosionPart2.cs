@@ -381,10 +381,10 @@ public class ExplosionPart2:MonoBehaviour {
 		seq.Append(shards.DOFade(0,0.5f).SetEase(Ease.Linear));
 		seq.Append(shards.DOFade(0,0.1f));
 		seq.Play().OnComplete(()=>{
-			manager.ReadyStap3(gameObject);
+			manager.ReadyStep3(gameObject);
 		});
 		// 碎劍出現
-		manager.ReadyStap3(null);
+		manager.ReadyStep3(null);
 	}
 
 	/// <summary>

@@ -62,7 +62,7 @@ public class StageManager : MonoBehaviour
             SwitchWorld(-direction);
     }
 
-    public void ArrorwClickEvent(UGUIClickListener ev)
+    public void ArrowClickEvent(UGUIClickListener ev)
     {
         if (lockClick || !onWorldScreen)
             return;

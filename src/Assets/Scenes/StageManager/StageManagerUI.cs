@@ -39,7 +39,7 @@ public class StageManagerUI : MonoBehaviour
 	public string[] windowTip;
 
 	// 箭頭處理
-	internal Sequence arrwowFX;
+	internal Sequence arrowFX;
 
     // 角色外框動畫
     internal Sequence seqProfileBorderMoveFX;
@@ -191,7 +191,7 @@ public class StageManagerUI : MonoBehaviour
         seq.Insert(delaySec + 2.0f, cgArrow.DOFade(1, 0.3f).SetEase(Ease.Linear).OnComplete(() =>
         {
             Object.DestroyImmediate(cgArrow);
-            arrwowFX.Restart();
+            arrowFX.Restart();
         }));
         // 世界解鎖進度
         world.cgProgress.alpha = 0;
@@ -257,7 +257,7 @@ public class StageManagerUI : MonoBehaviour
         world.windowTip.rectTransform.parent.gameObject.SetActive(true);
         world.arrows[0].parent.gameObject.SetActive(true);
         world.circle[0].rectTransform.parent.gameObject.SetActive(true);
-        arrwowFX.Restart();
+        arrowFX.Restart();
 
         // 世界解鎖進度
         RectTransform recWorldComplete = world.cgProgress.GetComponent<RectTransform>();
@@ -276,7 +276,7 @@ public class StageManagerUI : MonoBehaviour
         StageManagerData Data = manager.data;
         bool stg_got_item = Data.item[Data.stageID - 1];
         Sprite stg_item = stg_got_item ? SickGod.GetItemSprite() : null;
-        SetStageInfomations(true, stg_item);
+        SetStageInformations(true, stg_item);
 
         Sprite[] believer = SickGod.GetStageBeliever();
         scroller.SetStageID(Data.stageID);
@@ -344,15 +344,15 @@ public class StageManagerUI : MonoBehaviour
         seq.Insert(0, rightrec.DOAnchorPos(rightOriginPos + Vector2.right * 15, 0.1f).SetEase(Ease.OutSine));
         seq.Insert(0.1f, rightrec.DOScaleX(0.8f, 0.15f).SetEase(Ease.Linear).SetLoops(2, LoopType.Yoyo));
         seq.Insert(0.4f, rightrec.DOAnchorPos(rightOriginPos, 0.3f).SetEase(Ease.Linear));
-        arrwowFX = seq;
+        arrowFX = seq;
     }
 
     // 初始化 - UI互動反應
     public void InitUIEvent()
     {
         UGUIHorizontalListener.Init(world.buttons[0], manager.WorldWindowEvent);
-        UGUIClickListener.Init(world.buttons[1], manager.ArrorwClickEvent);
-        UGUIClickListener.Init(world.buttons[2], manager.ArrorwClickEvent);
+        UGUIClickListener.Init(world.buttons[1], manager.ArrowClickEvent);
+        UGUIClickListener.Init(world.buttons[2], manager.ArrowClickEvent);
         UGUIClickListener.Init(basic.back.gameObject, manager.BackClickEvent);
         UGUIClickListener.Init(intro.btnItemShow, manager.ItemShowClickEvent);
         UGUIClickListener.Init(item.btnClose.gameObject, manager.ItemShowClickEvent);
@@ -403,8 +403,8 @@ public class StageManagerUI : MonoBehaviour
 
         // window
         RectTransform tempWindow_R2 = world.window[2].window.rectTransform;
-        Vector2 temppWindow_P0 = world.window[0].window.rectTransform.anchoredPosition;
-        seqSwitch.Insert(0.0f, tempWindow_R2.DOAnchorPos(temppWindow_P0, 0.3f).SetEase(Ease.OutSine));
+        Vector2 tempWindow_P0 = world.window[0].window.rectTransform.anchoredPosition;
+        seqSwitch.Insert(0.0f, tempWindow_R2.DOAnchorPos(tempWindow_P0, 0.3f).SetEase(Ease.OutSine));
         seqSwitch.Insert(0.0f, tempWindow_R2.GetComponent<CanvasGroup>().DOFade(0, 0.3f).SetEase(Ease.OutSine));
 
         // window
@@ -509,7 +509,7 @@ public class StageManagerUI : MonoBehaviour
         bool stg_unlocked = stg_id <= data.progress + 1;
         bool stg_got_item = data.item[stg_id - 1];
         Sprite stg_item = stg_got_item ? SickGod.GetItemSprite() : null;
-        SetStageInfomations(stg_unlocked, stg_item);
+        SetStageInformations(stg_unlocked, stg_item);
         scroller.AllowPlayDragSFX(true);
 
         Sprite[] believer = SickGod.GetStageBeliever();
@@ -551,7 +551,7 @@ public class StageManagerUI : MonoBehaviour
     }
 
     // 設定關卡資訊 - 關卡頭像、故事名稱、介紹頭、獲獎項目
-    public void SetStageInfomations(bool unlocked, Sprite item)
+    public void SetStageInformations(bool unlocked, Sprite item)
     {
         if (unlocked)
         {
@@ -775,7 +775,7 @@ public class StageManagerUI : MonoBehaviour
         bool stg_unlocked = stg_id <= manager.data.progress + 1;
         bool stg_got_item = manager.data.item[stg_id - 1];
         Sprite stg_item = stg_got_item ? SickGod.GetItemSprite() : null;
-        SetStageInfomations(stg_unlocked, stg_item);
+        SetStageInformations(stg_unlocked, stg_item);
 
         RectTransform introRect = intro.panel.GetComponent<RectTransform>();
         introRect.anchoredPosition = Vector3.zero;

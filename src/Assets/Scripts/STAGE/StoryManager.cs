@@ -63,7 +63,7 @@ public class StoryManager : MonoBehaviour
         }
         else
         {
-            switch (data.GerFirstUnit().tag)
+            switch (data.GetFirstUnit().tag)
             {
                 case "對話背景":
                     NewStoryBG();
@@ -124,7 +124,7 @@ public class StoryManager : MonoBehaviour
     public void PlayCharDialogueFX(ref float delaySec)
     {
         //獲取當前對白內容
-        string sprName = data.GerFirstUnit().tag;
+        string sprName = data.GetFirstUnit().tag;
 
         //判斷角色是否相同
         if (cache.SameCharacterCheck(sprName))
@@ -159,7 +159,7 @@ public class StoryManager : MonoBehaviour
 
     public void NewDialogue( float delaySec )
     {
-        ui.NewDialogueEvent(cache.GetBalloonSprite(), data.GerFirstUnit().text, data.GerFirstUnit().fx, Color.white, delaySec, false);
+        ui.NewDialogueEvent(cache.GetBalloonSprite(), data.GetFirstUnit().text, data.GetFirstUnit().fx, Color.white, delaySec, false);
     }
 
     public void NewDialogueCompleted(bool autoNext)
@@ -388,7 +388,7 @@ public class StoryManagerData
         }
     }
 
-    public StoryTextDataUnit GerFirstUnit()
+    public StoryTextDataUnit GetFirstUnit()
     {
         return listUnit[0];
     }

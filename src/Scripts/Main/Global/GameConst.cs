@@ -23,7 +23,7 @@ public static class GameConst
 	public const string prefsItem_StoryClue = "SickGod_Item_StoryClue";
 	public const string prefsEndingVideo = "SickGod_Ending";
 
-	public const string resoeBeliever = "Believers/";
+	public const string resoBeliever = "Believers/";
 	public const string resoGameBG = "GameBG/";
 	public const string resoStoryText = "GameText/Story/";
 	public const string resoGameText = "GameText/Question/";

@@ -69,7 +69,7 @@ public static class SickGod
 
 	// 信徒狀態 0:普通 1:有病選項 2:無病選項
 	public static Sprite GetBeliever() { return GetGameBelievers()[0]; }
-	public static Sprite[] GetGameBelievers() { return LoadSprites(GameConst.resoeBeliever + GetStageCode() + "_", 3); }
+	public static Sprite[] GetGameBelievers() { return LoadSprites(GameConst.resoBeliever + GetStageCode() + "_", 3); }
 
 	// 信仰爆裂的信徒 0:開場 1:第三段 2:變身後 3:失敗
 	public static Sprite[] GetExplosionBelieverSprites() { return LoadSprites(GameConst.resoExplosion + GetStageCode() + "_", 4); }
