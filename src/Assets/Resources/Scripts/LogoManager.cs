@@ -29,8 +29,8 @@ public class LogoManager : MonoBehaviour
 
 	private void Start()
 	{
-		seq = DOTween.Sequence().SetAutoKill(autoKillOnCompletion: true);
-		warning.gameObject.SetActive(value: false);
+		seq = DOTween.Sequence().SetAutoKill(true);
+		warning.gameObject.SetActive(false);
 		allowSkip = false;
 		if (SickGod.IsWorldUnlocked(StageWorld.Story1))
 		{
@@ -59,7 +59,7 @@ public class LogoManager : MonoBehaviour
 			{
 				Object.DestroyImmediate(rect.parent.gameObject);
 				Resources.UnloadUnusedAssets();
-				warning.gameObject.SetActive(value: true);
+				warning.gameObject.SetActive(true);
 			}));
 		time += 0.2f;
 		seq.Insert(time, fullPanel.DOFade(0f, 0.2f).SetEase(Ease.Linear));
@@ -96,7 +96,7 @@ public class LogoManager : MonoBehaviour
 		allowSkip = true;
 		clips[0].addTrigger(CheckNextLogo, clips[0].getFramesCount());
 		clips[0].setAnimationWrapMode(GAFWrapMode.Once);
-		clips[0].gameObject.SetActive(value: true);
+		clips[0].gameObject.SetActive(true);
 	}
 
 	private void CheckNextLogo(GAFBaseClip obj)
@@ -112,7 +112,7 @@ public class LogoManager : MonoBehaviour
 		if (clips.Count == 0)
 		{
 			allowSkip = false;
-			fullPanel.gameObject.SetActive(value: false);
+			fullPanel.gameObject.SetActive(false);
 			SwitchScene();
 		}
 		else

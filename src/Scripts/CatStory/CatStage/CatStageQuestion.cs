@@ -289,7 +289,7 @@ public class CatStageQuestion : MonoBehaviour
         Sequence block = DOTween.Sequence().SetAutoKill(true);
 
         TweenParams param = new TweenParams()
-            .SetEase(Ease.Linear, null, null)
+            .SetEase(Ease.Linear)
             .SetLoops(5, LoopType.Yoyo);
 
         if (sickOption)
