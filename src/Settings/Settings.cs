@@ -260,7 +260,7 @@ public class Settings : MonoBehaviour
     public void ShowStorePage()
     {
         AnalyticsSender.ShopStoreLinkEvent("Settings Page");
-        Application.OpenURL("http://www.studio.example/store.html");
+        Application.OpenURL(GameConst.urlShopStore);
     }
     public void ShowFBPage()
     {
@@ -270,11 +270,11 @@ public class Settings : MonoBehaviour
     public void ShowLinePage()
     {
         AnalyticsSender.LineStickersLinkEvent();
-        Application.OpenURL("https://store.line.me/stickershop/product/0000000/zh-Hant");
+        Application.OpenURL(GameConst.urlLineStickers);
     }
     public void ShowStaffPage()
     {
-        Application.OpenURL("http://www.studio.example/team.html");
+        Application.OpenURL(GameConst.urlStaff);
     }
     void DonateClickEvent(UGUIClickListener ev)
     {

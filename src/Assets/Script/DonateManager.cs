@@ -71,16 +71,16 @@ public class DonateManager : MonoBehaviour
 
     private void DonateTextCheck()
     {
-        int version = PlayerPrefs.GetInt("SickGod_DonateTextVersion", 0);
+        int version = PlayerPrefs.GetInt(GameConst.prefsDonateVer, 0);
         if(version > 0)
         {
-            string txt_1 = PlayerPrefs.GetString("SickGod_DonateList1", string.Empty);
+            string txt_1 = PlayerPrefs.GetString(GameConst.prefsDonate1, string.Empty);
             if(txt_1 != string.Empty) strDonat1 = txt_1;
 
-            string txt_2 = PlayerPrefs.GetString("SickGod_DonateList2", string.Empty);
+            string txt_2 = PlayerPrefs.GetString(GameConst.prefsDonate2, string.Empty);
             if (txt_2 != string.Empty) strDonat2 = txt_2;
 
-            string txt_3 = PlayerPrefs.GetString("SickGod_DonateList3", string.Empty);
+            string txt_3 = PlayerPrefs.GetString(GameConst.prefsDonate3, string.Empty);
             if (txt_3 != string.Empty) strDonat3 = txt_3;
         }
     }

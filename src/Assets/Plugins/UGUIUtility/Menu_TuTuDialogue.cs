@@ -97,7 +97,7 @@ public class Menu_TuTuDialogue : MonoBehaviour
         {
             lockUI = true;
             string coolDownDate = DateTime.Now.Date.ToString("yyyy-MM-dd");
-            PlayerPrefs.SetString("SickGod_EventStamp", coolDownDate);
+            PlayerPrefs.SetString(GameConst.prefsEventStamp, coolDownDate);
             ShowEventDialogue();
         }
         else
@@ -158,7 +158,7 @@ public class Menu_TuTuDialogue : MonoBehaviour
         state = -1;
 
         // 檢查今日是否已觸發
-        string coolDownDate = PlayerPrefs.GetString("SickGod_EventStamp", "2016-10-01");
+        string coolDownDate = PlayerPrefs.GetString(GameConst.prefsEventStamp, "2016-10-01");
         DateTime date = Convert.ToDateTime(coolDownDate);
 
         if (DateTime.Now.Date == date.Date)

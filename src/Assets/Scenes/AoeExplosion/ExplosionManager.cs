@@ -135,7 +135,7 @@ public class ExplosionManager : MonoBehaviour
 
 		// 創造動畫
 		string scene = "Explosion_Part2";
-		GameObject prefab = Instantiate(Resources.Load<GameObject>("Explosion/" + scene));
+		GameObject prefab = Instantiate(Resources.Load<GameObject>(GameConst.resoExplosion + scene));
 		SetRectTransformState(prefab);
 
 		// 設定
@@ -164,7 +164,7 @@ public class ExplosionManager : MonoBehaviour
 
 		// 創造動畫
 		string scene = "Explosion_Part3";
-		GameObject prefab = Instantiate(Resources.Load<GameObject>("Explosion/" + scene));
+		GameObject prefab = Instantiate(Resources.Load<GameObject>(GameConst.resoExplosion + scene));
 		SetRectTransformState(prefab);
 		prefab.gameObject.SetActive(true);
 
@@ -187,7 +187,7 @@ public class ExplosionManager : MonoBehaviour
 
 		// 創造動畫
 		string scene = "Lightning";
-		GameObject prefab = Instantiate(Resources.Load<GameObject>("Explosion/" + scene));
+		GameObject prefab = Instantiate(Resources.Load<GameObject>(GameConst.resoExplosion + scene));
 		SetRectTransformState(prefab);
 		LightningFX fx = prefab.GetComponent<LightningFX>();
 		fx.Init(BelieverTransformation);

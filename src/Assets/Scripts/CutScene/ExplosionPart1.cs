@@ -30,7 +30,7 @@ public class ExplosionPart1 : MonoBehaviour {
             windowName = "Window_Cat";
         }
 
-        enterClip = Instantiate(Resources.Load<GameObject>( "Explosion/"+windowName ));
+        enterClip = Instantiate(Resources.Load<GameObject>( GameConst.resoExplosion+windowName ));
         enterClip.transform.SetParent(transform);
         enterClip.transform.localScale = Vector3.one;
 

@@ -396,7 +396,7 @@ public class MenuManager : MonoBehaviour
 		{
 			currentScreen.SetActive(false);
 
-			GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>("MainMenu/Settings/Settings"));
+			GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>(GameConst.resoSettings));
 			obj.SetActive(true);
 		});
 	}

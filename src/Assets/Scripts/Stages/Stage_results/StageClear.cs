@@ -455,9 +455,9 @@ public class StageClear : MonoBehaviour
         //取消所有動畫效果
         DG.Tweening.DOTween.KillAll();
 
-        if (endingVideoCheck && PlayerPrefs.GetInt("SickGod_Ending", 0) == 0)
+        if (endingVideoCheck && PlayerPrefs.GetInt(GameConst.prefsEndingVideo, 0) == 0)
         {
-            PlayerPrefs.SetInt("SickGod_Ending", 1);
+            PlayerPrefs.SetInt(GameConst.prefsEndingVideo, 1);
             Handheld.PlayFullScreenMovie("Ending.mp4", Color.black, FullScreenMovieControlMode.Hidden, FullScreenMovieScalingMode.AspectFill);
         }
         SceneSystem.SwitchScene("Stage");
