@@ -1,7 +1,6 @@
 using DG.Tweening;
 using GAF.Core;
 using GAFInternal.Core;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -96,8 +95,6 @@ public class StageClear : MonoBehaviour
     public bool lockUI;
     bool endingVideoCheck;
     string socialResult;
-
-    static Dictionary<string, int> fe;
 
     // 啟動
     public void Launch(Sprite sprBeleiver, string[] textFeedback, string currentStage, int currentScore, Sprite itemSprite, string itemDecription, string newStage)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -23,8 +22,6 @@ public class PauseMenu : MonoBehaviour {
 	[Header("UI鎖定")]
 	public bool lockUI;
 	private GamePlayUI ui;
-
-	static Dictionary<string, int> ex;
 
 	public void Init(GamePlayUI sender)
     {
