@@ -299,7 +299,7 @@ public class ScoreSystem : MonoBehaviour
                 evaluationRate = 1.5f;
                 break;
         }
-        addScore = Mathf.FloorToInt((float)addScore * (float)comboRate * evaluationRate * 0.1f);
+        addScore = Mathf.FloorToInt(addScore * comboRate * evaluationRate * 0.1f);
         if (runScore != null)
         {
             StopCoroutine(runScore);
@@ -313,13 +313,13 @@ public class ScoreSystem : MonoBehaviour
     {
         int loopTimes = 20;
         float duration = 0.5f;
-        float delta = (float)addScore / (float)loopTimes;
+        float delta = (float)addScore / loopTimes;
         float runscore = oldScore;
         for (int i = 0; i < loopTimes; i++)
         {
             runscore += delta;
             uiScore.text = Mathf.Round(runscore).ToString().PadLeft(7, '0');
-            yield return new WaitForSeconds(duration / (float)loopTimes);
+            yield return new WaitForSeconds(duration / loopTimes);
         }
         uiScore.text = data.score.ToString().PadLeft(7, '0');
     }

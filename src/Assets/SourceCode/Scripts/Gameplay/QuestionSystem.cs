@@ -330,7 +330,7 @@ public class OptionBalloon
 		}
 		else
 		{
-			float progress = 1 - ((float)multiClick / (float)clickMax);
+			float progress = 1 - ((float)multiClick / clickMax);
 			float C = 0.5f + 0.5f * progress;
 			image.color = new Color(C, C, C);
 		}
