@@ -32,27 +32,18 @@ public class ScreenPlay : MonoBehaviour {
 
 	IEnumerator SickGodIdleLoop() {
 		yield return new WaitForSeconds(2f);
-		if (getReady) {
-			yield break;
-		}
-		// play idle clip
-		int poseID = UnityEngine.Random.Range(0, 10) % 2;
-		sickgod.SetInteger("PoseID", poseID);
-		sickgod.SetTrigger("Idle");
-
 		while (true) {
-			float delay = UnityEngine.Random.Range(20f, 35f);
-
-			yield return new WaitForSeconds(delay);
-
 			if (getReady) {
 				yield break;
 			}
-
 			// play idle clip
-			poseID = UnityEngine.Random.Range(0, 10) % 2;
+			int poseID = UnityEngine.Random.Range(0, 10) % 2;
 			sickgod.SetInteger("PoseID", poseID);
 			sickgod.SetTrigger("Idle");
+
+			float delay = UnityEngine.Random.Range(20f, 35f);
+
+			yield return new WaitForSeconds(delay);
 		}
 	}
 
