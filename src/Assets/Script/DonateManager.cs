@@ -142,10 +142,10 @@ public class DonateManager : MonoBehaviour
         }
     }
 
-    private void UnLockNewItemTip(string[] recode)
+    private void UnLockNewItemTip(string[] tip)
     {
         AudioPlayer.PlaySE(2);
-        NewItemMsg.Launch(recode[1]);
+        NewItemMsg.Launch(tip[1]);
     }
 
     //==============================================================================

@@ -302,7 +302,6 @@ public class ExplosionManager : MonoBehaviour
 		yield return Resources.UnloadUnusedAssets();
 		
 		StageParameters param                        = SickGod.GetStageParam();
-		Sprite sprBeleiver    = sprBeliever[2];
 		string[] feedback                            = param.successedFeedback;
 		string stageName                             = param.stageName;
 		int score                                    = SickGod.GetScore();
@@ -318,7 +317,7 @@ public class ExplosionManager : MonoBehaviour
 		GameObject go = SickGod.GetSWF("StageClear");
         go.SetActive(true);
 		StageClear clear = go.GetComponent<StageClear>();
-		clear.Launch(sprBeleiver, 
+		clear.Launch(sprBeliever[2], 
                      feedback, 
 					 stageName, 
 					 score, 

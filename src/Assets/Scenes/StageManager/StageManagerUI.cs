@@ -86,11 +86,11 @@ public class StageManagerUI : MonoBehaviour
         seq.Insert(delayFadeIn, basic.fullPanel.DOFade(0, 0.3f).SetEase(Ease.Linear));
 
         Sequence seqProfileBorderMove = DOTween.Sequence().SetLoops(-1);
-        RectTransform borderRece = profile.border;
-        Vector2 borderOrigin = borderRece.anchoredPosition;
-        seqProfileBorderMove.Append(borderRece.DOAnchorPos(borderOrigin + new Vector2(-5, 10), 1).SetEase(Ease.Linear));
-        seqProfileBorderMove.Append(borderRece.DOAnchorPos(borderOrigin + new Vector2(-10, -5), 1).SetEase(Ease.Linear));
-        seqProfileBorderMove.Append(borderRece.DOAnchorPos(borderOrigin, 1).SetEase(Ease.Linear));
+        RectTransform borderRect = profile.border;
+        Vector2 borderOrigin = borderRect.anchoredPosition;
+        seqProfileBorderMove.Append(borderRect.DOAnchorPos(borderOrigin + new Vector2(-5, 10), 1).SetEase(Ease.Linear));
+        seqProfileBorderMove.Append(borderRect.DOAnchorPos(borderOrigin + new Vector2(-10, -5), 1).SetEase(Ease.Linear));
+        seqProfileBorderMove.Append(borderRect.DOAnchorPos(borderOrigin, 1).SetEase(Ease.Linear));
         seqProfileBorderMoveFX = seqProfileBorderMove;
 
         // 人物陰影特效

@@ -45,8 +45,8 @@ public class MenuManager : MonoBehaviour
 			showEnterAnimation = false;
 			//載入Play畫面
 			currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Play"));
-			ScreenPlay scripPlay = currentScreen.GetComponent<ScreenPlay>();
-			scripPlay.PlayEnterAnimations(PlayUIEnterFX, 0);
+			ScreenPlay scriptPlay = currentScreen.GetComponent<ScreenPlay>();
+			scriptPlay.PlayEnterAnimations(PlayUIEnterFX, 0);
 		}
 		else
 		{
@@ -55,8 +55,8 @@ public class MenuManager : MonoBehaviour
 			{
 				case 0: //載入Play畫面
 					currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Play"));
-					ScreenPlay scripPlay = currentScreen.GetComponent<ScreenPlay>();
-					scripPlay.PlayLoopAnimations(0.85f);	
+					ScreenPlay scriptPlay = currentScreen.GetComponent<ScreenPlay>();
+					scriptPlay.PlayLoopAnimations(0.85f);	
 					seq.OnComplete(() => { PlayUIEnterFX(1.2f); });
 					break;
 				case 1: //載入Donate畫面
@@ -339,8 +339,8 @@ public class MenuManager : MonoBehaviour
 		{
 			case 0: //載入Play畫面
 				currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Play"));
-				ScreenPlay subScripPlay = currentScreen.GetComponent<ScreenPlay>();
-				subScripPlay.PlayLoopAnimations(0.3f);
+				ScreenPlay subScriptPlay = currentScreen.GetComponent<ScreenPlay>();
+				subScriptPlay.PlayLoopAnimations(0.3f);
 				break;
 			case 1: //載入Donate畫面
 				currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Donate"));
@@ -427,8 +427,8 @@ public class MenuManager : MonoBehaviour
 		CanvasGroup cg = btnMain.transform.parent.gameObject.AddComponent<CanvasGroup>();
 		seq.Insert(0, cg.DOFade(0, 0.3f).SetEase(Ease.OutSine));
 		//主按鈕動態轉場
-		ScreenPlay scripPlay = currentScreen.GetComponent<ScreenPlay>();
-		scripPlay.ReadyForNextScene(seq);
+		ScreenPlay scriptPlay = currentScreen.GetComponent<ScreenPlay>();
+		scriptPlay.ReadyForNextScene(seq);
 
 		//布幕淡出
 		float delaySec = 1.3f;

@@ -81,8 +81,8 @@ public class ScreenPlay : MonoBehaviour {
 		Animator a = go.GetComponent<Animator>();
 		go.SetActive(true);
 		
-		float clipLenght = a.GetCurrentAnimatorStateInfo(0).length;
-		yield return new WaitForSeconds(clipLenght);
+		float clipLength = a.GetCurrentAnimatorStateInfo(0).length;
+		yield return new WaitForSeconds(clipLength);
 
 		go.SetActive(false);
 		tutuLoop.SetActive(true);
@@ -92,8 +92,8 @@ public class ScreenPlay : MonoBehaviour {
 		a = go.GetComponent<Animator>();
 		go.SetActive(true);
 
-		clipLenght = a.GetCurrentAnimatorStateInfo(0).length;
-		yield return new WaitForSeconds(clipLenght);
+		clipLength = a.GetCurrentAnimatorStateInfo(0).length;
+		yield return new WaitForSeconds(clipLength);
 
 		go.SetActive(false);
 		catLoop.SetActive(true);

@@ -35,9 +35,9 @@ public class StoryManager : MonoBehaviour
         ui = GetComponent<StoryManagerUI>();
         cache = GetComponent<StoryManagerCache>();
 
-        string openning = data.listUnit[0].text;
+        string opening = data.listUnit[0].text;
         data.listUnit.RemoveAt(0);
-        StartCoroutine(ui.Init(this, openning));
+        StartCoroutine(ui.Init(this, opening));
     }
 
     public void ClickBoardEvent(UGUIClickListener ev)

@@ -25,7 +25,7 @@ public class GameManager : MonoBehaviour
     public bool UILock = true;
     public bool optionLock = true;
 
-    BelieverSystem beliverSys;
+    BelieverSystem believerSys;
     QuestionSystem questionSys;
     ScoreSystem scoreSys;
     FlareSystem flareSys;
@@ -55,7 +55,7 @@ public class GameManager : MonoBehaviour
         }
 
         ui = GetComponent<GamePlayUI>();
-        beliverSys = GetComponent<BelieverSystem>();
+        believerSys = GetComponent<BelieverSystem>();
         questionSys = GetComponent<QuestionSystem>();
         scoreSys = GetComponent<ScoreSystem>();
         flareSys = GetComponent<FlareSystem>();
@@ -65,7 +65,7 @@ public class GameManager : MonoBehaviour
         scoreSys.Init(this, questionSys.data.sickOptions.Count);
 
         Sprite[] believers = SickGod.GetGameBelievers();
-        beliverSys.Init(believers);
+        believerSys.Init(believers);
         ui.Init(this, believers[0]);
     }
 
@@ -147,7 +147,7 @@ public class GameManager : MonoBehaviour
         else
         {
             //Stop related timer
-            beliverSys.RunTimeCircle(0f);
+            believerSys.RunTimeCircle(0f);
 
             OptionClickResult(option);
         }
@@ -160,7 +160,7 @@ public class GameManager : MonoBehaviour
 
         //更新分數
         scoreSys.Calculate(option.data.sickOption);
-        beliverSys.PlayScaleFX(option.data.sickOption);
+        believerSys.PlayScaleFX(option.data.sickOption);
 
         //產生閃光
         flareSys.ShowResultFX(scoreSys.data.combo, option.balloon.position, evaluation);
@@ -258,7 +258,7 @@ public class GameManager : MonoBehaviour
         }
 
         ui.ShowQuestionFX();
-        beliverSys.ShowOptionFX();
+        believerSys.ShowOptionFX();
 
         questionSys.NextQuestion();
     }
@@ -305,10 +305,10 @@ public class GameManager : MonoBehaviour
 
     IEnumerator BalloonTimer(float timer)
     {
-        beliverSys.RunTimeCircle(timer);
+        believerSys.RunTimeCircle(timer);
         yield return new WaitForSeconds(timer);
 
-        beliverSys.RunTimeCircle(0f);
+        believerSys.RunTimeCircle(0f);
         AllowOptionClick(false);
         questionSys.data.SickOptionCheck(false);
         questionSys.HideAllOptions(false);
@@ -349,7 +349,7 @@ public class GameManager : MonoBehaviour
     public void GameOver(int gameoverID)
     {
         //Stop all routine and record score
-        beliverSys.RunTimeCircle(-1f);
+        believerSys.RunTimeCircle(-1f);
 
         if (gameovered) return;
 
@@ -379,7 +379,7 @@ public class GameManager : MonoBehaviour
         //set score
         SickGod.SetScore(scoreSys.data.score);
 
-        beliverSys.ReadyExplosion();
+        believerSys.ReadyExplosion();
         ui.SwitchScene("Explosion", 2.5f);
 
         ItemCollectionCheck();
@@ -395,12 +395,12 @@ public class GameManager : MonoBehaviour
 
         AudioPlayer.Stop();
 
-        Sprite sprBeleiver = beliverSys.believer.sprite;
+        Sprite sprBeliever = believerSys.believer.sprite;
         string strFeedback = SickGod.GetStageParam().failedFeedback;
 
         var go = SickGod.GetSWF("StageFailed");
         StageFailed fail = go.GetComponent<StageFailed>();
-        fail.Launch(sprBeleiver, failedID, strFeedback);
+        fail.Launch(sprBeliever, failedID, strFeedback);
     }
 
     void ItemCollectionCheck()

@@ -97,13 +97,13 @@ public class StageClear : MonoBehaviour
     string socialResult;
 
     // 啟動
-    public void Launch(Sprite sprBeleiver, string[] textFeedback, string currentStage, int currentScore, Sprite itemSprite, string itemDecription, string newStage)
+    public void Launch(Sprite sprBeliever, string[] textFeedback, string currentStage, int currentScore, Sprite itemSprite, string itemDescription, string newStage)
     {
         canvas.worldCamera = Camera.main;
-        Init_Believer(sprBeleiver, textFeedback);// 信徒
+        Init_Believer(sprBeliever, textFeedback);// 信徒
         Init_Score(currentStage, currentScore);// 分數表
         Init_Comment();// 評語
-        Init_TipWindow(itemSprite, itemDecription, newStage);// 道具與關卡提示
+        Init_TipWindow(itemSprite, itemDescription, newStage);// 道具與關卡提示
         Init_ButtonEvent();// 按鈕
 
         BG_Play();// 動畫開始
@@ -167,13 +167,13 @@ public class StageClear : MonoBehaviour
     }
 
     // 道具與關卡提示
-    public void Init_TipWindow(Sprite itemSprite, string itemDecription, string newStage)
+    public void Init_TipWindow(Sprite itemSprite, string itemDescription, string newStage)
     {
         if (itemSprite != null)
         {
             item.sprite = itemSprite;
             item.SetNativeSize();
-            itemBrief.text = itemDecription;
+            itemBrief.text = itemDescription;
         }
         stageTip.text = newStage;
     }
@@ -410,10 +410,10 @@ public class StageClear : MonoBehaviour
             sequence.Insert(delay, itemRect.DOAnchorPos(new Vector2(115, -195), 0.2f).From().SetEase(Ease.OutCubic));
             sequence.Insert(delay, item.DOFade(1f, 0.2f).SetEase(Ease.Linear));
 
-            RectTransform briefRext = itemBrief.rectTransform;
-            briefRext.localScale = Vector2.zero;
-            sequence.Insert(delay, briefRext.DOScale(0.5f, 0.2f).SetEase(Ease.OutCubic).OnPlay(delegate { briefRext.gameObject.SetActive(true); }));
-            sequence.Insert(delay, briefRext.DOAnchorPos(new Vector2(-35, -270), 0.2f).From().SetEase(Ease.OutCubic));
+            RectTransform briefRect = itemBrief.rectTransform;
+            briefRect.localScale = Vector2.zero;
+            sequence.Insert(delay, briefRect.DOScale(0.5f, 0.2f).SetEase(Ease.OutCubic).OnPlay(delegate { briefRect.gameObject.SetActive(true); }));
+            sequence.Insert(delay, briefRect.DOAnchorPos(new Vector2(-35, -270), 0.2f).From().SetEase(Ease.OutCubic));
             sequence.Insert(delay, itemBrief.DOFade(0, 0.2f).From().SetEase(Ease.Linear));
 
             sequence.Play();
@@ -480,22 +480,22 @@ public class StageClear : MonoBehaviour
         RectTransform itemRect = item.rectTransform;
         sequence.Insert(timer, itemRect.DORotate(Vector3.back * 10, 0.2f, RotateMode.Fast).SetEase(Ease.OutCubic));
         sequence.Insert(timer, itemRect.DOAnchorPos(new Vector2(160, -150), 0.2f).SetEase(Ease.OutCubic));
-        RectTransform briefRext = itemBrief.rectTransform;
-        sequence.Insert(timer, briefRext.DOAnchorPos(new Vector2(-65, -305), 0.2f).SetEase(Ease.Linear));
+        RectTransform briefRect = itemBrief.rectTransform;
+        sequence.Insert(timer, briefRect.DOAnchorPos(new Vector2(-65, -305), 0.2f).SetEase(Ease.Linear));
         timer += 0.2f;
 
         float step = 0.15f;
         sequence.Insert(timer, itemRect.DOAnchorPos(new Vector2(25, -225), step).SetEase(Ease.OutCubic));
         sequence.Insert(timer, itemRect.DOScale(0, step).SetEase(Ease.OutCubic));
         sequence.Insert(timer, item.DOFade(0, step).SetEase(Ease.Linear));
-        sequence.Insert(timer, briefRext.DOAnchorPos(new Vector2(-15, -245), step).SetEase(Ease.OutCubic));
-        sequence.Insert(timer, briefRext.DOScale(0, step).SetEase(Ease.OutCubic));
+        sequence.Insert(timer, briefRect.DOAnchorPos(new Vector2(-15, -245), step).SetEase(Ease.OutCubic));
+        sequence.Insert(timer, briefRect.DOScale(0, step).SetEase(Ease.OutCubic));
         sequence.Insert(timer, itemBrief.DOFade(0, step).SetEase(Ease.Linear));
 
         sequence.Play().OnComplete(() =>
         {
             itemRect.gameObject.SetActive(false);
-            briefRext.gameObject.SetActive(false);
+            briefRect.gameObject.SetActive(false);
             tip.gameObject.SetActive(false);
             NewWorldUnlockCheck();
         });
