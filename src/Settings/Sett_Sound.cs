@@ -58,7 +58,7 @@ public class Sett_Sound : MonoBehaviour
         seq.OnComplete(() => {
             UGUIClickListener.Init(button.gameObject, ButtonClickEvent);
             lockUI = false;
-        }); ;
+        });
         seq.Play();
     }
 

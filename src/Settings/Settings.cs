@@ -166,7 +166,7 @@ public class Settings : MonoBehaviour
         }));
         //FadeOut
         fullPanel.gameObject.SetActive(true);
-        seq.Insert(0.2f, fullPanel.DOFade(1, 0.2f).SetEase(Ease.Linear)); ;
+        seq.Insert(0.2f, fullPanel.DOFade(1, 0.2f).SetEase(Ease.Linear));
 
         seq.OnComplete(() =>
         {

@@ -164,8 +164,7 @@ namespace StageManagerUI_Part {
 
             s.Insert(time,border.DOFade(0, 0.3f).From().SetEase(Ease.Linear));
 
-            RectTransform r = border.rectTransform;
-            s.Insert(time, r.DOAnchorPos(borderPos, 0.3f).From().SetEase(Ease.OutSine));
+            s.Insert(time, border.rectTransform.DOAnchorPos(borderPos, 0.3f).From().SetEase(Ease.OutSine));
 
             time += 0.3f;
 
@@ -227,7 +226,7 @@ namespace StageManagerUI_Part {
 
             cg.gameObject.SetActive(true);
             cg.alpha = 1;
-            s.OnComplete(() => { act(); }).Play();
+            s.OnComplete(act).Play();
         }
         /// <summary>
         /// 關閉物品檢視

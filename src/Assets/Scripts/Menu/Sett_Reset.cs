@@ -88,13 +88,13 @@ public class Sett_Reset : MonoBehaviour {
 		if (ev.name == button[0].name) {
 			sett.ResetGame();
 			button[0].color = mask;
-			(button[0].DOColor(mask, 0.1f).SetEase(Ease.OutExpo).SetAutoKill(true)).OnComplete(() => {
+			button[0].DOColor(mask, 0.1f).SetEase(Ease.OutExpo).SetAutoKill(true).OnComplete(() => {
 				button[0].color = Color.white;
 			}).Play();
 		} else {
 			sett.PlayCancelSE();
 			button[1].color = mask;
-			(button[1].DOColor(mask, 0.1f).SetEase(Ease.OutExpo).SetAutoKill(true)).OnComplete(() => {
+			button[1].DOColor(mask, 0.1f).SetEase(Ease.OutExpo).SetAutoKill(true).OnComplete(() => {
 				button[1].color = Color.white;
 				Back();
 			}).Play();

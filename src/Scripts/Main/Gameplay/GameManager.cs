@@ -298,8 +298,7 @@ public class GameManager : MonoBehaviour
 
     public void LaunchBalloonTimer()
     {
-        float timer = balloonResetTime;
-        balloonTimer = BalloonTimer(timer);
+        balloonTimer = BalloonTimer(balloonResetTime);
         StartCoroutine(balloonTimer);
     }
 

@@ -58,24 +58,23 @@ public class LightningFX : MonoBehaviour
 		DOTween.Kill(fullPanel);
 		fullPanel.gameObject.SetActive(false);
 
-		var seq1 = DOTween.Sequence().SetAutoKill();
+		var seq = DOTween.Sequence().SetAutoKill();
 		float timer = 0;
 		focusLine.alpha = 1;
 		focusLine.transform.localScale = Vector3.one;
 		focusLine.gameObject.SetActive(true);
-		seq1.Insert(timer, focusLine.transform.DOScale(2, 0.5f).SetEase(Ease.OutSine));
-		seq1.Insert(timer, focusLine.DOFade(0, 0.5f).SetEase(Ease.Linear));
+		seq.Insert(timer, focusLine.transform.DOScale(2, 0.5f).SetEase(Ease.OutSine));
+		seq.Insert(timer, focusLine.DOFade(0, 0.5f).SetEase(Ease.Linear));
 
 		circle.color = new Color(1, 1, 0, 1);
 		circle.transform.localScale = Vector3.one * 50;
 		circle.gameObject.SetActive(true);
-		seq1.Insert(timer, circle.transform.DOScale(200, 0.2f).SetEase(Ease.OutSine));
-		seq1.Insert(timer, circle.DOFade(0, 0.2f).SetEase(Ease.Linear));
+		seq.Insert(timer, circle.transform.DOScale(200, 0.2f).SetEase(Ease.OutSine));
+		seq.Insert(timer, circle.DOFade(0, 0.2f).SetEase(Ease.Linear));
 
-		var spr = logo.GetComponent<SpriteRenderer>();
-		spr.color = new Color(1, 1, 0, 1);
-		seq1.Insert(timer, spr.DOFade(0, 0.3f).SetEase(Ease.Linear));
-		seq1.Play().OnComplete(
+		logo.color = new Color(1, 1, 0, 1);
+		seq.Insert(timer, logo.DOFade(0, 0.3f).SetEase(Ease.Linear));
+		seq.Play().OnComplete(
 			() => {
 				GameObject.DestroyImmediate(gameObject);
 			}
