@@ -70,7 +70,7 @@ public class Menu_TuTuDialogue : MonoBehaviour
 
     public void SetClickable(bool clickable)
     {
-        root.gameObject.SetActive(clickable);
+        root.SetActive(clickable);
         lockUI = !clickable;
 
         if(!clickable)

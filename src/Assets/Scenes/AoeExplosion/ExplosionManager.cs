@@ -139,7 +139,7 @@ public class ExplosionManager : MonoBehaviour
 		SetRectTransformState(prefab);
 
 		// 設定
-		prefab.gameObject.SetActive(true);
+		prefab.SetActive(true);
 		fullPanel.gameObject.SetActive(false);
 		believer.rectTransform.localScale = Vector3.one;
 
@@ -166,7 +166,7 @@ public class ExplosionManager : MonoBehaviour
 		string scene = "Explosion_Part3";
 		GameObject prefab = Instantiate(Resources.Load<GameObject>(GameConst.resoExplosion + scene));
 		SetRectTransformState(prefab);
-		prefab.gameObject.SetActive(true);
+		prefab.SetActive(true);
 
 		// 初始化動畫
 		ExplosionPart3 p3 = prefab.GetComponent<ExplosionPart3>();

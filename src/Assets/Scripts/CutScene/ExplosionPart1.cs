@@ -113,7 +113,7 @@ public class ExplosionPart1 : MonoBehaviour {
             DestroyImmediate( texts[0].transform.parent.gameObject );
             DestroyImmediate( redline.gameObject );
             AudioPlayer.PlaySE( 3 );
-            enterClip.gameObject.SetActive( true );
+            enterClip.SetActive( true );
         ShowBigTextFX(); //進入信仰爆裂大字的動畫
         } );
         mySequence.Play();

@@ -95,8 +95,7 @@ public class StoryManager : MonoBehaviour
         data.listUnit.RemoveAt(0);
 
         int bgmIndex = 0;
-        bool suc = int.TryParse(index, out bgmIndex);
-        if (suc)
+        if (int.TryParse(index, out bgmIndex))
         {
             if (bgmIndex >= 0)
             {
@@ -288,8 +287,7 @@ public class StoryManager : MonoBehaviour
         DOTween.KillAll(false);
         Resources.UnloadUnusedAssets();
 
-        string path = "GameReady";
-        GameObject go = SickGod.GetSWF(path);
+        GameObject go = SickGod.GetSWF("GameReady");
 
         RectTransform rect = go.GetComponent<RectTransform>();
 

@@ -179,7 +179,7 @@ namespace StoryManagerUIPart
                     balloon.rectTransform.anchoredPosition = Vector2.left * 10f;
                     tween = balloon.rectTransform.DOAnchorPos(Vector2.right * 10f, 0.05f).SetEase(Ease.InOutCubic).SetLoops(-1, LoopType.Yoyo).Play();
                     break;
-            };
+            }
 
             // 共通的出現動畫
             g = this.rect.GetComponent<CanvasGroup>();

@@ -71,7 +71,7 @@ public class BelieverSystem:MonoBehaviour
 	public void ShowOptionFX()
 	{
 		SetBelieverState(0);
-		flash.gameObject.SetActive(true);
+		flash.SetActive(true);
 	}
 
 	/// <summary>

@@ -82,7 +82,7 @@ public class PauseMenu : MonoBehaviour {
         float dur = 0.5f;
         float offset = 100;
 
-		bg[0].color = default(Color);
+		bg[0].color = new Color(0, 0, 0, 0);
 		sequence.Insert(start, bg[0].DOColor(new Color(0, 0, 0, 0.95f), 0.3f).SetEase(Ease.OutCirc));
 		bg[1].transform.parent.gameObject.SetActive(false);
 		bg[1].color = Color.white;
