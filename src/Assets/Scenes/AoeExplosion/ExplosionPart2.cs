@@ -402,21 +402,21 @@ public class ExplosionPart2:MonoBehaviour {
 		manager.PreachFailed(0); // 失敗系統包
 
 		// 文字DOWN
-		Tween[] text = new Tween[6];
+		Tween[] textDrops = new Tween[6];
 		for(int i = 0;i < 6;i++){
 			var rt = bigTexts[i].rectTransform;
 			var posdown = rt.anchoredPosition.y - 1500;
-			text[i] = rt.DOAnchorPosY(posdown,1f).SetEase(Ease.InCubic);
+			textDrops[i] = rt.DOAnchorPosY(posdown,1f).SetEase(Ease.InCubic);
 		}
 		var seq = DOTween.Sequence().SetAutoKill(true);
-		seq.Insert(0.5f,text[3].OnPlay(()=>{
+		seq.Insert(0.5f,textDrops[3].OnPlay(()=>{
 			AudioPlayer.PlaySE(10);
 		}));
-		seq.Insert(0.5f,text[4]);
-		seq.Insert(0.5f,text[5]);
-		seq.Insert(0.8f,text[0]);
-		seq.Insert(0.8f,text[1]);
-		seq.Insert(0.8f,text[2]);
+		seq.Insert(0.5f,textDrops[4]);
+		seq.Insert(0.5f,textDrops[5]);
+		seq.Insert(0.8f,textDrops[0]);
+		seq.Insert(0.8f,textDrops[1]);
+		seq.Insert(0.8f,textDrops[2]);
 
 		// 背景框加寬
 		var c1 = bg[1].GetComponent<Canvas>();

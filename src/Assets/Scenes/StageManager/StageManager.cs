@@ -154,9 +154,9 @@ public class StageManager : MonoBehaviour
         }
     }
 
-    void UnLockNewItemTip(string[] ev)
+    void UnLockNewItemTip(string[] tip)
     {
         AudioPlayer.PlaySE(4);
-        NewItemMsg.Launch(ev[1]);
+        NewItemMsg.Launch(tip[1]);
     }
 }

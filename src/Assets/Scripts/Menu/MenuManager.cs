@@ -72,7 +72,7 @@ public class MenuManager : MonoBehaviour
 	void PlayUIEnterFX(float delaySec)
 	{
 		Sequence seq = DOTween.Sequence().SetAutoKill();
-		float delaySpeed = delaySec;
+		float delay = delaySec;
 
 		RectTransform rect = btnMain.rectTransform;
 		rect.anchoredPosition = Vector2.right * 100;
@@ -86,11 +86,11 @@ public class MenuManager : MonoBehaviour
 		btnMain.sprite = spr1;
 		btnMain.SetNativeSize();
 
-		seq.Insert(delaySpeed, rect.DOAnchorPos(new Vector2(100, -370), 0.3f).SetEase(Ease.Linear).OnPlay(() => rect.gameObject.SetActive(true)));
-		seq.Insert(delaySpeed, btnMain.DOFade(0.1f, 0.2f).SetEase(Ease.Linear));
+		seq.Insert(delay, rect.DOAnchorPos(new Vector2(100, -370), 0.3f).SetEase(Ease.Linear).OnPlay(() => rect.gameObject.SetActive(true)));
+		seq.Insert(delay, btnMain.DOFade(0.1f, 0.2f).SetEase(Ease.Linear));
 
-		delaySpeed += 0.3f;
-		seq.Insert(delaySpeed, rect.DOAnchorPos(new Vector2(0, -370), 0.3f).SetEase(Ease.OutBack).ChangeStartValue(new Vector2(-100, -370), -1f).OnPlay(
+		delay += 0.3f;
+		seq.Insert(delay, rect.DOAnchorPos(new Vector2(0, -370), 0.3f).SetEase(Ease.OutBack).ChangeStartValue(new Vector2(-100, -370), -1f).OnPlay(
 			() =>
 			{
 				btnMain.sprite = spr2;
@@ -99,23 +99,23 @@ public class MenuManager : MonoBehaviour
 			}
 		));
 
-		delaySpeed += 0.3f;
+		delay += 0.3f;
 		Color colBase = new Color(1,1,1,0);
 		Image img = arrow[0].GetComponent<Image>();
 		img.color = colBase;
 		Vector2 arrowPos1 = arrow[0].anchoredPosition;
 		arrow[0].anchoredPosition += Vector2.right * 30;
 		arrow[0].gameObject.SetActive(true);
-		seq.Insert(delaySpeed, arrow[0].DOAnchorPos(arrowPos1 + Vector2.right * 15, 0.3f).SetEase(Ease.OutSine).OnPlay(() => SetSettingButton()));
-		seq.Insert(delaySpeed, img.DOFade(1, 0.3f).SetEase(Ease.Linear));
+		seq.Insert(delay, arrow[0].DOAnchorPos(arrowPos1 + Vector2.right * 15, 0.3f).SetEase(Ease.OutSine).OnPlay(() => SetSettingButton()));
+		seq.Insert(delay, img.DOFade(1, 0.3f).SetEase(Ease.Linear));
 
 		Image img2 = arrow[1].GetComponent<Image>();
 		img2.color = colBase;
 		Vector2 arrowPos2 = arrow[1].anchoredPosition;
 		arrow[1].anchoredPosition += Vector2.left * 30;
 		arrow[1].gameObject.SetActive(true);
-		seq.Insert(delaySpeed, arrow[1].DOAnchorPos(arrowPos2 + Vector2.left * 15, 0.3f).SetEase(Ease.OutSine));
-		seq.Insert(delaySpeed, img2.DOFade(1, 0.3f).SetEase(Ease.Linear));
+		seq.Insert(delay, arrow[1].DOAnchorPos(arrowPos2 + Vector2.left * 15, 0.3f).SetEase(Ease.OutSine));
+		seq.Insert(delay, img2.DOFade(1, 0.3f).SetEase(Ease.Linear));
 
 		seq.OnComplete(() => SetArrowFX(arrowPos1, arrowPos2));
 		seq.Play();
@@ -190,10 +190,10 @@ public class MenuManager : MonoBehaviour
 		}
 	}
 
-	void UnLockNewItemTip(string[] ev)
+	void UnLockNewItemTip(string[] tip)
 	{
 		AudioPlayer.PlaySE(4);
-		NewItemMsg.Launch(ev[1]);
+		NewItemMsg.Launch(tip[1]);
 	}
 
 	//玩家點擊按鍵，選擇進入遊戲或是捐贈購買界面
@@ -305,9 +305,9 @@ public class MenuManager : MonoBehaviour
 			//解鎖本地Egg Story
 			if (pageID == 0)
 			{
-				Item_StoryClickBoard scriptStoryMode = gameObject.AddComponent<Item_StoryClickBoard>();
-				itemEventDetector = scriptStoryMode.Self_Destroy;
-				scriptStoryMode.Init(30, canvas.transform, 0, new Vector2(-155, -50), new Vector2(200, 600));
+				Item_StoryClickBoard board = gameObject.AddComponent<Item_StoryClickBoard>();
+				itemEventDetector = board.Self_Destroy;
+				board.Init(30, canvas.transform, 0, new Vector2(-155, -50), new Vector2(200, 600));
 			}
 			else 
 			{
@@ -339,8 +339,8 @@ public class MenuManager : MonoBehaviour
 		{
 			case 0: //載入Play畫面
 				currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Play"));
-				ScreenPlay subScriptPlay = currentScreen.GetComponent<ScreenPlay>();
-				subScriptPlay.PlayLoopAnimations(0.3f);
+				ScreenPlay scriptPlay = currentScreen.GetComponent<ScreenPlay>();
+				scriptPlay.PlayLoopAnimations(0.3f);
 				break;
 			case 1: //載入Donate畫面
 				currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Donate"));
@@ -396,8 +396,8 @@ public class MenuManager : MonoBehaviour
 		{
 			currentScreen.SetActive(false);
 
-			GameObject obj = GameObject.Instantiate(Resources.Load<GameObject>(GameConst.resoSettings));
-			obj.SetActive(true);
+			GameObject settingsScreen = GameObject.Instantiate(Resources.Load<GameObject>(GameConst.resoSettings));
+			settingsScreen.SetActive(true);
 		});
 	}
 

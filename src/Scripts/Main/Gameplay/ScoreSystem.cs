@@ -314,11 +314,11 @@ public class ScoreSystem : MonoBehaviour
         int loopTimes = 20;
         float duration = 0.5f;
         float delta = (float)addScore / loopTimes;
-        float runscore = oldScore;
+        float shownScore = oldScore;
         for (int i = 0; i < loopTimes; i++)
         {
-            runscore += delta;
-            uiScore.text = Mathf.Round(runscore).ToString().PadLeft(7, '0');
+            shownScore += delta;
+            uiScore.text = Mathf.Round(shownScore).ToString().PadLeft(7, '0');
             yield return new WaitForSeconds(duration / loopTimes);
         }
         uiScore.text = data.score.ToString().PadLeft(7, '0');
