@@ -44,7 +44,7 @@ public class MenuManager : MonoBehaviour
 		{
 			showEnterAnimation = false;
 			//載入Play畫面
-			currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Play"));
+			currentScreen = Instantiate(Resources.Load<GameObject>(GameConst.resoMainScreen + "Screen_Play"));
 			ScreenPlay scriptPlay = currentScreen.GetComponent<ScreenPlay>();
 			scriptPlay.PlayEnterAnimations(PlayUIEnterFX, 0);
 		}
@@ -54,13 +54,13 @@ public class MenuManager : MonoBehaviour
 			switch (pageID)
 			{
 				case 0: //載入Play畫面
-					currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Play"));
+					currentScreen = Instantiate(Resources.Load<GameObject>(GameConst.resoMainScreen + "Screen_Play"));
 					ScreenPlay scriptPlay = currentScreen.GetComponent<ScreenPlay>();
 					scriptPlay.PlayLoopAnimations(0.85f);	
 					seq.OnComplete(() => { PlayUIEnterFX(1.2f); });
 					break;
 				case 1: //載入Donate畫面
-					currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Donate"));
+					currentScreen = Instantiate(Resources.Load<GameObject>(GameConst.resoMainScreen + "Screen_Donate"));
 					seq.OnComplete(() => { PlayUIEnterFX(0.5f); });
 					break;
 			}	
@@ -338,15 +338,15 @@ public class MenuManager : MonoBehaviour
 		switch (pageID)
 		{
 			case 0: //載入Play畫面
-				currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Play"));
+				currentScreen = Instantiate(Resources.Load<GameObject>(GameConst.resoMainScreen + "Screen_Play"));
 				ScreenPlay scriptPlay = currentScreen.GetComponent<ScreenPlay>();
 				scriptPlay.PlayLoopAnimations(0.3f);
 				break;
 			case 1: //載入Donate畫面
-				currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_Donate"));
+				currentScreen = Instantiate(Resources.Load<GameObject>(GameConst.resoMainScreen + "Screen_Donate"));
 				break;
 			case 2: //載入ComingSoon畫面
-				currentScreen = Instantiate(Resources.Load<GameObject>("MainMenu/Screen/Screen_ComingSoon"));
+				currentScreen = Instantiate(Resources.Load<GameObject>(GameConst.resoMainScreen + "Screen_ComingSoon"));
 				break;
 		}
 

@@ -77,7 +77,7 @@ public class ScreenPlay : MonoBehaviour {
 
 	IEnumerator PlayEnterAnim(Action<float> ev, float delaySec) {
 		yield return new WaitForSeconds(0.3f);
-		GameObject go = Instantiate(Resources.Load<GameObject>("MainMenu/EnterAnimations/TuTu_Enter"));
+		GameObject go = Instantiate(Resources.Load<GameObject>(GameConst.resoEnterAnim + "TuTu_Enter"));
 		Animator a = go.GetComponent<Animator>();
 		go.SetActive(true);
 		
@@ -88,7 +88,7 @@ public class ScreenPlay : MonoBehaviour {
 		tutuLoop.SetActive(true);
 		DestroyImmediate(go);
 
-		go = Instantiate(Resources.Load<GameObject>("MainMenu/EnterAnimations/Cat_Enter"));
+		go = Instantiate(Resources.Load<GameObject>(GameConst.resoEnterAnim + "Cat_Enter"));
 		a = go.GetComponent<Animator>();
 		go.SetActive(true);
 
