@@ -96,7 +96,7 @@ public class Settings : MonoBehaviour
         //FindStaffFox
         if (Item_StoryMode.OnCollection(10))
         {
-            Item_StoryClickBoard isc = this.gameObject.AddComponent<Item_StoryClickBoard>();
+            Item_StoryClickBoard isc = gameObject.AddComponent<Item_StoryClickBoard>();
             isc.Init(1, staffFox.parent, 0, staffFox.anchoredPosition, new Vector2(200, 200));
         }
     }
@@ -173,7 +173,7 @@ public class Settings : MonoBehaviour
             //Return to MainMenu
             MenuManager menu = FindObjectOfType(typeof(MenuManager)) as MenuManager;
             menu.LeaveSettingsScreen();
-            DestroyImmediate(this.gameObject);
+            DestroyImmediate(gameObject);
         });
         seq.Play();
 	}

@@ -137,7 +137,7 @@ public class DonateManager : MonoBehaviour
         Item_StoryMode.RegisterNewItemTipAction(UnLockNewItemTip);
         if (Item_StoryMode.OnCollection(9))
         {
-            Item_StoryClickBoard board = this.gameObject.AddComponent<Item_StoryClickBoard>();
+            Item_StoryClickBoard board = gameObject.AddComponent<Item_StoryClickBoard>();
             board.Init(1, donate3, 1, new Vector2(-80f, 0f), new Vector2(350f, 150f));
         }
     }

@@ -248,7 +248,7 @@ public class StageManagerUI : MonoBehaviour
         basic.title[0].color = Color.white;
         basic.title[0].gameObject.SetActive(true);
         basic.subTitle.gameObject.SetActive(true);
-        basic.back.rectTransform.gameObject.SetActive(true);
+        basic.back.gameObject.SetActive(true);
         basic.leafFX.SetActive(true);
         basic.redBlock.GetComponent<Image>().color = colorRed;
         Color maskInitColor = world.window[1].mask.color;

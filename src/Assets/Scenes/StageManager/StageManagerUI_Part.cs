@@ -22,7 +22,8 @@ namespace StageManagerUI_Part {
         [Header ("葉子特效")]
         public GameObject leafFX;
         [Header ("黑幕")]
-        public Image fullPanel;}
+        public Image fullPanel;
+    }
     [Serializable]
     public class WorldPart {
         [Header ("世界線畫面")]

@@ -396,7 +396,7 @@ public class MenuManager : MonoBehaviour
 		{
 			currentScreen.SetActive(false);
 
-			GameObject settingsScreen = GameObject.Instantiate(Resources.Load<GameObject>(GameConst.resoSettings));
+			GameObject settingsScreen = Instantiate(Resources.Load<GameObject>(GameConst.resoSettings));
 			settingsScreen.SetActive(true);
 		});
 	}

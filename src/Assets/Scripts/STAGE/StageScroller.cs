@@ -294,9 +294,7 @@ public class StageScroller : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
     public Vector2 GetLocatePos(int stageID)
     {
         Vector2 originPos = slots[stageID - 1].rect.anchoredPosition;
-        Vector2 locatePos = new Vector2(-originPos.x, -originPos.y);
-
-        return locatePos;
+        return new Vector2(-originPos.x, -originPos.y);
     }
 
     public void SetLockScroll( bool locked )

@@ -182,7 +182,7 @@ namespace StoryManagerUIPart
             }
 
             // 共通的出現動畫
-            g = this.rect.GetComponent<CanvasGroup>();
+            g = rect.GetComponent<CanvasGroup>();
             g.alpha = 0f;
             seq.Insert(delaySec,        g   .DOFade(           1f, 0.3f).SetEase(Ease.Linear).OnPlay(() => AudioPlayer.PlaySE(1))); 
             seq.Insert(delaySec,        rect.DOAnchorPos(pos + Vector2.up * 20f, 0.3f).SetEase(Ease.OutSine));
@@ -203,17 +203,17 @@ namespace StoryManagerUIPart
             {
                 // 第 2 句 Balloon (Active == 2) : Alpha
                 case 2:
-                    seq.Insert(delaySec, this.rect.GetComponent<CanvasGroup>().DOFade(0.53f, 0.3f).SetEase(Ease.Linear));
+                    seq.Insert(delaySec, rect.GetComponent<CanvasGroup>().DOFade(0.53f, 0.3f).SetEase(Ease.Linear));
                     break;
 
                 // 第 3 句 Balloon (Active == 1) : Alpha
                 case 3:
-                    seq.Insert(delaySec, this.rect.GetComponent<CanvasGroup>().DOFade(0.16f, 0.3f).SetEase(Ease.Linear));
+                    seq.Insert(delaySec, rect.GetComponent<CanvasGroup>().DOFade(0.16f, 0.3f).SetEase(Ease.Linear));
                     break;
 
                 // 第 4 句 Balloon (Active == 0) : Kill
                 case 4:
-                    seq.Insert(delaySec, this.rect.GetComponent<CanvasGroup>().DOFade(     0f, 0.3f).SetEase(Ease.Linear).OnComplete(ReleaseTween));
+                    seq.Insert(delaySec, rect.GetComponent<CanvasGroup>().DOFade(     0f, 0.3f).SetEase(Ease.Linear).OnComplete(ReleaseTween));
                     break;
             }
         }
@@ -223,12 +223,12 @@ namespace StoryManagerUIPart
         // ------------------------------------------
         public void ReleaseTween()
         {
-            if (this.tween == null)
+            if (tween == null)
                 return;
 
-            this.tween.Kill();
-            this.tween = null;
-            this.balloon.rectTransform.anchoredPosition = Vector2.zero;
+            tween.Kill();
+            tween = null;
+            balloon.rectTransform.anchoredPosition = Vector2.zero;
         }
     }
 

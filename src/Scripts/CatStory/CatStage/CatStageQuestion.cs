@@ -217,9 +217,7 @@ public class CatStageQuestion : MonoBehaviour
 
     public void ShowSickFX(Vector3 pos)    // 病句"冒星星"時
     {
-        Transform circleT = circle.transform;
-
-        focusLine.transform.position = boom.transform.position = circleT.position = pos;
+        focusLine.transform.position = boom.transform.position = circle.transform.position = pos;
         circle.gameObject.SetActive(true);
         boom.gameObject.SetActive(true);
         focusLine.gameObject.SetActive(true);

@@ -546,8 +546,7 @@ public class StageClear : MonoBehaviour
 
         Sequence sequence = DOTween.Sequence().SetAutoKill();
         RectTransform scoreRect = result[1].rectTransform;
-        Vector2 position = new Vector2(150, -355);
-        sequence.Insert(0, scoreRect.DOAnchorPos(position, 0.3f));
+        sequence.Insert(0, scoreRect.DOAnchorPos(new Vector2(150, -355), 0.3f));
         sequence.Insert(0, scoreRect.DOScale(.3f, 0.3f));
         sequence.Insert(0, scoreRect.DORotate(Vector3.forward * -3, 0.3f, RotateMode.FastBeyond360));
         sequence.Play().SetEase(Ease.OutSine);

@@ -41,7 +41,7 @@ public class GamePlayUI : MonoBehaviour
     {
 
         manager = sender;
-        menu = this.GetComponent<PauseMenu>();
+        menu = GetComponent<PauseMenu>();
         menu.Init(this);
 
         background.sprite = bgIllusion.sprite = SickGod.GetGameBG();
