@@ -235,9 +235,9 @@ public class Settings : MonoBehaviour
             Item_StoryMode.UnlockNewItem();
         }
     }
-    void InitSubPage(GameObject obj)
+    void InitSubPage(GameObject prefab)
     {
-        GameObject go = Instantiate(obj);
+        GameObject go = Instantiate(prefab);
         RectTransform rt = go.GetComponent<RectTransform>();
         rt.SetParent(canvas.transform);
         rt.anchoredPosition = Vector3.zero;

@@ -124,10 +124,10 @@ public class DonateManager : MonoBehaviour
         textDonat3.text = strDonat3;
         totalHeight += Mathf.CeilToInt(textDonat3.preferredHeight * 0.5f) + 20;
 
-        RectTransform sizeChange = scroller.scroller.content;
-        Vector2 sizeDelta = sizeChange.sizeDelta;
+        RectTransform content = scroller.scroller.content;
+        Vector2 sizeDelta = content.sizeDelta;
         totalHeight += 100;
-        sizeChange.sizeDelta = new Vector2(sizeDelta.x, sizeDelta.y + totalHeight);
+        content.sizeDelta = new Vector2(sizeDelta.x, sizeDelta.y + totalHeight);
 
         ItemCollectionCheck();
     }

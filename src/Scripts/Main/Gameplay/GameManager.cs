@@ -105,14 +105,14 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    void UnlockNewItemTip(string[] ev)
+    void UnlockNewItemTip(string[] tip)
     {
         AudioPlayer.PlaySE(6);
-        NewItemMsg.Launch(ev[1]);
+        NewItemMsg.Launch(tip[1]);
         Debug.Log("解鎖新道具");
-        if (ev.Length == 3)
+        if (tip.Length == 3)
         {
-            SickGod.UnlockNewItemTip(ev);
+            SickGod.UnlockNewItemTip(tip);
         }
     }
 

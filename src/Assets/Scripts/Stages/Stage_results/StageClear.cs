@@ -142,20 +142,20 @@ public class StageClear : MonoBehaviour
         socialResult = names1[x] + names2[y];
 
         bool specialStage = (SickGod.GetStageWorld() == StageWorld.Story2);
-        int index = SickGod.GetStageID();
-        if (specialStage && index == 8)
+        int stageID = SickGod.GetStageID();
+        if (specialStage && stageID == 8)
         {
             comment2.text = specialComment[0];
             commentChar.sprite = TuTuHead;
             commentChar.SetNativeSize();
             tutuFX = false;
         }
-        else if (specialStage && index == 9)
+        else if (specialStage && stageID == 9)
         {
             comment2.text = specialComment[1];
             endingVideoCheck = true;
         }
-        else if (specialStage && index == 10)
+        else if (specialStage && stageID == 10)
         {
             comment2.text = specialComment[2];
         }
