@@ -115,15 +115,15 @@ namespace StageManagerUI_Part {
         public void Ready()
         {
             panel.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-            Vector2 toRightCorner = Vector2.left * 70;
+            Vector2 slideInOffset = Vector2.left * 70;
             nameBlock.gameObject.SetActive(false);
-            nameBlock.rectTransform.anchoredPosition = introPos[0] + toRightCorner;
+            nameBlock.rectTransform.anchoredPosition = introPos[0] + slideInOffset;
             nameBlock.color = Color.white;
             briefBlock.gameObject.SetActive(false);
-            briefBlock.rectTransform.anchoredPosition = introPos[1] + toRightCorner;
+            briefBlock.rectTransform.anchoredPosition = introPos[1] + slideInOffset;
             briefBlock.color = Color.white;
             itemCG.alpha = 0;
-            itemCG.GetComponent<RectTransform>().anchoredPosition = introPos[2 ] + toRightCorner;
+            itemCG.GetComponent<RectTransform>().anchoredPosition = introPos[2] + slideInOffset;
         }
 
     }
