@@ -106,7 +106,7 @@ public class DonateManager : MonoBehaviour
 
             int picHeight = (int)s.rect.height;
             offsetY += 20;
-            R.anchoredPosition = new Vector3(0, -offsetY);
+            R.anchoredPosition = new Vector2(0, -offsetY);
             offsetY += picHeight;
             totalHeight += picHeight + 20;
         }

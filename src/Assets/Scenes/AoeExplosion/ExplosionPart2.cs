@@ -257,7 +257,7 @@ public class ExplosionPart2:MonoBehaviour {
 			// 玻璃狀態變換
 			int state = data.glassState - 1;
 			// 換圖
-			glass.sprite = sprGlass[ state];
+			glass.sprite = sprGlass[state];
 			glass.SetNativeSize();
 			// 是第0張圖就顯示玻璃牆
 			if(state == 0){

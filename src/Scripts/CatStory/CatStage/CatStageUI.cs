@@ -133,8 +133,7 @@ public class CatStageUI : MonoBehaviour
         {
             fullPanel.gameObject.SetActive(false);
 
-            CatStagePrologue prologue = GetComponent<CatStagePrologue>();
-            prologue.Launch();
+            GetComponent<CatStagePrologue>().Launch();
         });
     }
 
