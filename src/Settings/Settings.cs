@@ -240,7 +240,7 @@ public class Settings : MonoBehaviour
         GameObject go = Instantiate(prefab);
         RectTransform rt = go.GetComponent<RectTransform>();
         rt.SetParent(canvas.transform);
-        rt.anchoredPosition = Vector3.zero;
+        rt.anchoredPosition = Vector2.zero;
         rt.localScale = Vector3.one;
         rt.SetAsLastSibling();
         go.SetActive(true);

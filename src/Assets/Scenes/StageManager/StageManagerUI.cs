@@ -778,7 +778,7 @@ public class StageManagerUI : MonoBehaviour
         SetStageInformations(stg_unlocked, stg_item);
 
         RectTransform introRect = intro.panel.GetComponent<RectTransform>();
-        introRect.anchoredPosition = Vector3.zero;
+        introRect.anchoredPosition = Vector2.zero;
         intro.panel.alpha = 1;
         seqProfileShadowScaleFX.Rewind();
 
@@ -799,10 +799,9 @@ public class StageManagerUI : MonoBehaviour
             // 解鎖物品道具 - 第一層
             if (Item_StoryMode.OnCollection(15) && SickGod.GetStageWorld() == StageWorld.Story1) {
 
-                int stageItem = SickGod.GetStageID() ;
+                int stageItem = SickGod.GetStageID();
                 if (manager.itemEventDetector != null)
                 {
-                    // might be null if reference is missing - do nothing in this case
                     manager.itemEventDetector(stageItem);
                 }
             }
@@ -855,7 +854,7 @@ public class StageManagerUI : MonoBehaviour
         seq.Insert(0, basic.fullPanel.DOFade(1, 0.3f).SetEase(Ease.OutSine));
 
         seq.OnComplete(() => {
-			DG.Tweening.DOTween.KillAll(false);
+			DOTween.KillAll(false);
 			SceneSystem.SwitchScene("Menu");
 		});
         
@@ -879,7 +878,7 @@ public class StageManagerUI : MonoBehaviour
             Sprite believer = SickGod.GetSickBeliever();
             Sprite itemSprite = SickGod.GetItemSprite();
             StageParameters p = SickGod.GetStageParam();
-            string[] fb = p.successedFeedback ;
+            string[] fb = p.successedFeedback;
             string description = p.itemDescription;
             string clue = p.clue; // 提示
             Vector2 tranPos = profile.border.anchoredPosition;

@@ -450,7 +450,7 @@ public class StageClear : MonoBehaviour
     void SwitchScene()
     {
         //取消所有動畫效果
-        DG.Tweening.DOTween.KillAll();
+        DOTween.KillAll();
 
         if (endingVideoCheck && PlayerPrefs.GetInt(GameConst.prefsEndingVideo, 0) == 0)
         {
